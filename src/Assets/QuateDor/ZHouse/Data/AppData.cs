@@ -1,0 +1,9 @@
+namespace Assets.QuateDor.ZHouse.Data
+{
+    /// <summary>
+    /// An empty class with no members.
+    /// </summary>
+    public class AppData
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace TriLib
+{
+    public enum TextureCompression
+    {
+        /// <summary>
+        /// The default passed by TexturePreLoadHandle.
+        /// </summary>
+        None,
+        NormalQuality,
+        HighQuality
+    }
+}
