@@ -1,0 +1,254 @@
+// Stand-in for the Unity engine: Transform and RectTransform (hierarchy, local/world values, anchors and rect; no layout engine).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum Space { World = 0, Self = 1 }
+
+	public class Transform : Component, IEnumerable
+	{
+		[NoClone] internal Transform _parent;
+		[NoClone] internal readonly List<Transform> _children = new List<Transform>();
+		internal Vector3 _localPosition;
+		internal Quaternion _localRotation = Quaternion.identity;
+		internal Vector3 _localScale = Vector3.one;
+		internal Vector3? _eulerHint;
+
+		internal Transform() { }
+
+		// ---- hierarchy ----
+		public Transform parent { get => _parent; set => SetParent(value, true); }
+		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
+		public int childCount => _children.Count;
+		public Transform GetChild(int index) => _children[index];
+		public IEnumerator GetEnumerator() => new List<Transform>(_children).GetEnumerator();
+		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
+
+		/// <summary>'/'-separated path; each segment is a direct child (inactive ones too) with exactly that name.</summary>
+		public Transform Find(string n)
+		{
+			if (n == null) return null;
+			Transform cur = this;
+			foreach (var seg in n.Split('/'))
+			{
+				if (seg.Length == 0) continue;
+				Transform next = null;
+				foreach (var ch in cur._children) if (!ch._destroyed && ch._gameObject.name == seg) { next = ch; break; }
+				if (next == null) return null;
+				cur = next;
+			}
+			return cur;
+		}
+		public Transform FindChild(string n) => Find(n);
+
+		public void SetParent(Transform p) => SetParent(p, true);
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == _parent) return;
+			for (var t = p; t != null; t = t._parent) if (t == this) return;
+			var go = _gameObject;
+			bool wasActive = go.InScene && go.activeInHierarchy;
+			Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+			if (_parent != null) _parent._children.Remove(this);
+			else EngineHost.Scene.RemoveRoot(go);
+			_parent = p;
+			if (p != null)
+			{
+				p._children.Add(this);
+				if (go._isAsset != p._gameObject._isAsset) EngineHost.Scene.SetAsset(go, p._gameObject._isAsset);
+			}
+			else if (!go._isAsset) EngineHost.Scene.AddRoot(go);
+			if (worldPositionStays)
+			{
+				rotation = wr; position = wp;
+				Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+				_localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			}
+			bool nowActive = go.InScene && go.activeInHierarchy;
+			if (nowActive && !wasActive) EngineHost.Lifecycle.Activate(go);
+			else if (!nowActive && wasActive) EngineHost.Lifecycle.Deactivate(go);
+		}
+		static float Div(float a, float b) => b == 0 ? 0 : a / b;
+
+		List<Transform> Siblings => _parent != null ? _parent._children : null;
+		public int GetSiblingIndex() => _parent != null ? _parent._children.IndexOf(this) : EngineHost.Scene.RootIndex(_gameObject);
+		public void SetSiblingIndex(int index)
+		{
+			var s = Siblings;
+			if (s == null) { EngineHost.Scene.MoveRoot(_gameObject, index); return; }
+			s.Remove(this);
+			s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
+		}
+		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+		public void SetAsFirstSibling() => SetSiblingIndex(0);
+		public void DetachChildren() { foreach (var c in new List<Transform>(_children)) c.SetParent(null, true); }
+
+		// ---- local values ----
+		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+		public Quaternion localRotation { get => _localRotation; set { _localRotation = value; _eulerHint = null; } }
+		public Vector3 localScale { get => _localScale; set => _localScale = value; }
+		public Vector3 localEulerAngles
+		{
+			get => _eulerHint ?? _localRotation.eulerAngles;
+			set { _localRotation = Quaternion.Euler(value); _eulerHint = new Vector3(Norm(value.x), Norm(value.y), Norm(value.z)); }
+		}
+		static float Norm(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
+
+		// ---- world values: world = parent world + parent rotation * (parent scale * local) ----
+		public Vector3 position
+		{
+			get => _parent == null ? _localPosition : _parent.TransformPoint(_localPosition);
+			set => _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
+		}
+		public Quaternion rotation
+		{
+			get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+			set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+		}
+		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
+		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+		public Vector3 up => rotation * Vector3.up;
+		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+
+		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			var s = lossyScale; var v = Quaternion.Inverse(rotation) * (p - position);
+			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) => rotation * d;
+		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+		public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
+
+		public void Translate(Vector3 t) => Translate(t, Space.Self);
+		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
+		public void Translate(Vector3 t, Space space) => position += space == Space.Self ? TransformDirection(t) : t;
+		public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
+		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
+		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
+		public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
+		public void Rotate(Vector3 euler, Space space)
+		{
+			var q = Quaternion.Euler(euler);
+			if (space == Space.Self) localRotation = _localRotation * q;
+			else rotation = q * rotation;
+		}
+		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
+		public void Rotate(Vector3 axis, float angle, Space space)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			if (space == Space.Self) localRotation = _localRotation * q; else rotation = q * rotation;
+		}
+		public void RotateAround(Vector3 point, Vector3 axis, float angle)
+		{
+			var q = Quaternion.AngleAxis(angle, axis);
+			position = point + q * (position - point);
+			rotation = q * rotation;
+		}
+		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
+		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			var d = worldPosition - position;
+			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
+		}
+		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
+		public bool hasChanged { get; set; }
+	}
+
+	public sealed class RectTransform : Transform
+	{
+		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
+		public enum Axis { Horizontal = 0, Vertical = 1 }
+
+		internal Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f);
+		internal Vector2 _sizeDelta = new Vector2(100, 100), _pivot = new Vector2(0.5f, 0.5f);
+
+		internal RectTransform() { }
+
+		/// <summary>Stored as localPosition.xy (no anchor offset: there is no layout engine).</summary>
+		public Vector2 anchoredPosition
+		{
+			get => new Vector2(_localPosition.x, _localPosition.y);
+			set => _localPosition = new Vector3(value.x, value.y, _localPosition.z);
+		}
+		public Vector3 anchoredPosition3D
+		{
+			get => _localPosition;
+			set => _localPosition = value;
+		}
+		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
+		public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
+		public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
+		public Vector2 pivot { get => _pivot; set => _pivot = value; }
+		public Vector2 offsetMin
+		{
+			get => anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
+			set { var d = value - offsetMin; _sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - _pivot); }
+		}
+		public Vector2 offsetMax
+		{
+			get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
+			set { var d = value - offsetMax; _sizeDelta += d; anchoredPosition += Vector2.Scale(d, _pivot); }
+		}
+
+		Vector2 ParentSize()
+		{
+			if (_parent is RectTransform prt) return prt.rect.size;
+			return new Vector2(Screen.width, Screen.height);
+		}
+
+		/// <summary>size = sizeDelta + (anchorMax - anchorMin) * parent size; a root canvas (no canvas above it) fills the screen.</summary>
+		public Rect rect
+		{
+			get
+			{
+				Vector2 size;
+				if (IsRootCanvas()) size = new Vector2(Screen.width, Screen.height);
+				else
+				{
+					var stretch = _anchorMax - _anchorMin;
+					size = _sizeDelta;
+					if (stretch.x != 0 || stretch.y != 0) size += Vector2.Scale(stretch, ParentSize());
+				}
+				return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+			}
+		}
+
+		bool IsRootCanvas()
+		{
+			if (_gameObject == null || _gameObject.GetComponent(typeof(Canvas)) == null) return false;
+			for (var t = _parent; t != null; t = t._parent) if (t._gameObject.GetComponent(typeof(Canvas)) != null) return false;
+			return true;
+		}
+
+		public void SetSizeWithCurrentAnchors(Axis axis, float size)
+		{
+			var stretch = _anchorMax - _anchorMin; var ps = ParentSize();
+			if (axis == Axis.Horizontal) _sizeDelta.x = size - stretch.x * ps.x; else _sizeDelta.y = size - stretch.y * ps.y;
+		}
+		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+		{
+			bool h = edge == Edge.Left || edge == Edge.Right;
+			float a = edge == Edge.Left || edge == Edge.Bottom ? 0 : 1;
+			if (h) { _anchorMin.x = _anchorMax.x = a; _sizeDelta.x = size; var p = anchoredPosition; p.x = a == 0 ? inset + size * _pivot.x : -inset - size * (1 - _pivot.x); anchoredPosition = p; }
+			else { _anchorMin.y = _anchorMax.y = a; _sizeDelta.y = size; var p = anchoredPosition; p.y = a == 0 ? inset + size * _pivot.y : -inset - size * (1 - _pivot.y); anchoredPosition = p; }
+		}
+		public void GetLocalCorners(Vector3[] corners)
+		{
+			var r = rect;
+			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
+			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
+		}
+		public void GetWorldCorners(Vector3[] corners)
+		{
+			GetLocalCorners(corners);
+			for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
+		}
+		public void ForceUpdateRectTransforms() { }
+	}
+}

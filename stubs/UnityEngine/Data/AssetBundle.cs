@@ -1,0 +1,55 @@
+// Stand-in for the Unity engine: AssetBundle. The conversion server's Unity build is not rebuilt, so a bundle holds
+// the uploaded model file itself; LoadAsset builds the model (an asset, not in the scene) with EngineHost.AsciiFbx.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public sealed class AssetBundle : Object
+    {
+        byte[] data;
+        bool unloaded;
+        readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        AssetBundle() { }
+
+        /// <summary>Null when there are no bytes.</summary>
+        public static AssetBundle LoadFromMemory(byte[] binary)
+        {
+            if (binary == null || binary.Length == 0) return null;
+            return new AssetBundle { data = binary };
+        }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            try { return LoadFromMemory(File.ReadAllBytes(path)); } catch (Exception) { return null; }
+        }
+
+        public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
+        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
+
+        /// <summary>The model as a GameObject asset named <paramref name="name"/> (the same object on each call);
+        /// null for other types or an unreadable file.</summary>
+        public Object LoadAsset(string name, Type type)
+        {
+            if (name == null) throw new ArgumentNullException(nameof(name));
+            if (unloaded || !type.IsAssignableFrom(typeof(GameObject))) return null;
+            if (loaded.TryGetValue(name, out var hit) && hit != null) return hit;
+            GameObject go;
+            using (EngineHost.Scene.AssetScope()) go = EngineHost.AsciiFbx.Load(data, name);
+            if (go == null) return null;
+            loaded[name] = go;
+            return go;
+        }
+
+        /// <summary>With true, the assets loaded from it are destroyed too.</summary>
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            unloaded = true;
+            if (unloadAllLoadedObjects) foreach (var o in loaded.Values) if (o != null) DestroyImmediate(o);
+            loaded.Clear();
+            data = null;
+        }
+    }
+}
