@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.Base;
 
 namespace Assets.QuateDor.ZHouse.Common
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.QuateDor.ZHouse.Base;
 
 namespace Assets.QuateDor.ZHouse.FileManage
 {

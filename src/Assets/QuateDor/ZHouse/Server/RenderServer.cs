@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using QuateDor.ZHouse.Unity.Common;
 using QuateDor.ZHouse.Unity.Http;
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.Download;
 using Assets.QuateDor.ZHouse.View;
 using Assets.QuateDor.ZHouse.View.Tip;
 using UnityEngine;

@@ -4,8 +4,6 @@ using System.IO;
 using QuateDor.ZHouse.Unity.Common;
 using QuateDor.ZHouse.Unity.Http;
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.Download;
-using Assets.QuateDor.ZHouse.House3D.FreeMove;
 using Assets.QuateDor.ZHouse.View.ModelDetail;
 using UnityEngine;
 using UnityEngine.Networking;

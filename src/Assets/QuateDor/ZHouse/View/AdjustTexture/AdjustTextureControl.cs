@@ -1,5 +1,4 @@
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.House3D.Constant;
 using Assets.QuateDor.ZHouse.Manager;
 using Assets.QuateDor.ZHouse.Model;
 using Assets.QuateDor.ZHouse.View.Code;

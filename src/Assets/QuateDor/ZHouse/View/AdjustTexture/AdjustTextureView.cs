@@ -1,5 +1,4 @@
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.Extensions;
 using Assets.QuateDor.ZHouse.Manager;
 using Assets.QuateDor.ZHouse.Model;
 using Assets.QuateDor.ZHouse.View.Code;
@@ -100,7 +99,7 @@ namespace Assets.QuateDor.ZHouse.View.AdjustTexture
             cameraCtrl.ResetPosition();
             ModelPreview modelPreview = AdjustTextureControl.Model.Preview;
             // The camera distance is set from the model size so the whole model fits in view.
-            cameraCtrl.SetDistance(modelPreview.ModelInfo.Size);
+            cameraCtrl.SetDistance(modelPreview.ModelInfo.Size, true);
 
             _renderTexture = new RenderTexture(470, 550, 0, RenderTextureFormat.ARGB32) { antiAliasing = 2 };
             _camera.targetTexture = _renderTexture;

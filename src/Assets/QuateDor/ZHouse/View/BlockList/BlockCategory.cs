@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.Download;
 using Assets.QuateDor.ZHouse.View.Code;
 using UnityEngine;
 using UnityEngine.UI;

@@ -38,7 +38,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                         finish?.Invoke();
                     }
                 });
-            }, null);
+            }, cancel: null);
         }
 
         /// <summary>

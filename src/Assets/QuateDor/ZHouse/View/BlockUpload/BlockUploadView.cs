@@ -14,14 +14,12 @@ using Assets.QuateDor.ZHouse.View.MsgBox;
 using Assets.QuateDor.ZHouse.View.Loading;
 using Assets.QuateDor.ZHouse.View.BlockList;
 using Assets.QuateDor.ZHouse.View.UploadFinish;
-using Assets.QuateDor.ZHouse.House3D.Thumbnail;
 
 using QuateDor.ZHouse.Unity.Common;
 using Assets.QuateDor.ZHouse.Server.Exo;
 
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.QuateDor.ZHouse.Common.RefData;
 
 namespace Assets.QuateDor.ZHouse.View.BlockUpload
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.QuateDor.ZHouse.Common;
-using Assets.QuateDor.ZHouse.Network;
 using Assets.QuateDor.ZHouse.View.BlockUpload;
 using Assets.QuateDor.ZHouse.View.Code;
 using Assets.QuateDor.ZHouse.View.ModelDetail;

@@ -4,7 +4,6 @@ using Assets.QuateDor.ZHouse.View.Code;
 using Assets.QuateDor.ZHouse.View.CutImage;
 using Assets.QuateDor.ZHouse.View.ModelDetail;
 using Assets.QuateDor.ZHouse.View.ModelDetail.SelectBar;
-using Assets.QuateDor.ZHouse.View.Preview;
 using UnityEngine;
 using QuateDor.ZHouse.Unity;
 using QuateDor.ZHouse.Unity.Common;

@@ -2,8 +2,6 @@ using System;
 using Assets.QuateDor.ZHouse.Common;
 using Assets.QuateDor.ZHouse.Model;
 using Assets.QuateDor.ZHouse.View.Code;
-using Assets.QuateDor.ZHouse.View.Upload;
-using Assets.QuateDor.ZHouse.View.WaitTip;
 using UnityEngine;
 using QuateDor.ZHouse.Unity.Common;
 

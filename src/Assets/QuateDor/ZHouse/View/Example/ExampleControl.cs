@@ -1,4 +1,3 @@
-using Assets.QuateDor.ZHouse.Strings;
 using Assets.QuateDor.ZHouse.View.Code;
 using UnityEngine;
 using QuateDor.ZHouse.Unity.Common;

@@ -218,7 +218,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
                             var logInfo = new MsgBoxParam(
                                 "您的VIP/商家版已过期，可前往APP续费购买后继续使用。若有问题，请联系客服：\r\n400-000-0000",
                                 MsgBoxType.Confirm, "我知道了", string.Empty, 18, false);
-                            Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(logInfo);
+                            Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(logInfo, null);
                         }
                         else
                         {
@@ -241,7 +241,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
                             "您没有权限访问，请前往APP购买VIP开通权限使用。", MsgBoxType.Confirm, "我知道了",
                             string.Empty, false);
 
-                        Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(logInfo);
+                        Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(logInfo, null);
                     }
 
                 });

@@ -77,10 +77,10 @@ namespace Assets.QuateDor.ZHouse.View.MsgBox
 		}
 
         /// <summary>
-        /// This overload is only chosen when a font size is passed; five arguments bind to the
-        /// overload above.
+        /// This overload is only chosen when a font size is passed; without one the overload above
+        /// is used.
         /// </summary>
-        public MsgBoxParam(string content, MsgBoxType type, string okStr, string cancelStr,int fontSize = 24, bool clickBgClose = true)
+        public MsgBoxParam(string content, MsgBoxType type, string okStr, string cancelStr,int fontSize, bool clickBgClose = true)
         {
             ClickBgClose = clickBgClose;
             BoxType = type;

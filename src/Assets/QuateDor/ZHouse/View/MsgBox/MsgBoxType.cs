@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.QuateDor.ZHouse.View.Code;
 using UnityEngine.UI;
-using Assets.QuateDor.ZHouse.Base;
 using Assets.QuateDor.ZHouse.Common;
 
 namespace Assets.QuateDor.ZHouse.View.MsgBox

@@ -242,7 +242,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 		/// </summary>
 		void OnUpdatePermission(bool bol)
 		{
-			var param = new MsgBoxParam("您的VIP权限已到期，请前往APP购买续费后继续使用.", MsgBoxType.Confirm, "确定退出");
+			var param = new MsgBoxParam("您的VIP权限已到期，请前往APP购买续费后继续使用.", MsgBoxType.Confirm, "确定退出", string.Empty);
 
 			Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(param, () =>
 			{
@@ -257,7 +257,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 			// true means the permissions were refreshed and false means they expired; both end
 			// with logging out.
 			var str = bol ? "您的商品配置权限已刷新，退出重新登录使用。" : "您的商品配置权限已到期，请联系客服进行续费\r\n400-000-0000。";
-			var param = new MsgBoxParam(str, MsgBoxType.Confirm, "确定退出", fontSize: 24);
+			var param = new MsgBoxParam(str, MsgBoxType.Confirm, "确定退出", string.Empty, fontSize: 24);
 
 			Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(param, () =>
 			{
@@ -284,7 +284,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 		private Transform _noreadCount;
 		void UpdateNoReadCount(int count)
 		{
-			_noreadCount.GetComponentInChildren<Text>().text = count.ToString();
+			_noreadCount.GetComponentInChildren<Text>(true).text = count.ToString();
 			_noreadCount.gameObject.SetActive(count > 0);
 		}
 	}

@@ -1,7 +1,6 @@
 namespace Assets.QuateDor.ZHouse.View.UploadFinish
 {
     using Code;
-    using Assets.QuateDor.ZHouse.Base;
     using Assets.QuateDor.ZHouse.Common;
     /// <summary>
     /// Holds the uploaded object's data; the add-product button hands it to the product view.

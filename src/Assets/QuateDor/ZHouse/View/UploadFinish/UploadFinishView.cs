@@ -1,4 +1,3 @@
-using Assets.QuateDor.ZHouse.Base;
 using Assets.QuateDor.ZHouse.View.BlockList;
 using Assets.QuateDor.ZHouse.View.BlockUpload;
 using Assets.QuateDor.ZHouse.View.Code;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using QuateDor.ZHouse;
 using Assets.QuateDor.ZHouse.Common;
-using Common;
 using System;
 
 namespace Assets.QuateDor.ZHouse.View.ModelDetail.SelectBar
