@@ -15,7 +15,7 @@ namespace EngineHost
 		public static Vector3 MousePosition { get => s_mouse; set => s_mouse = value; }
 		public static Vector2 MouseDelta => new Vector2(s_mouse.x - s_frameStartMouse.x, s_mouse.y - s_frameStartMouse.y);
 
-		/// <summary>The scroll wheel for one frame (Input.GetAxis("Mouse ScrollWheel") and mouseScrollDelta.y).</summary>
+		/// <summary>The scroll wheel for one frame, in notches (mouseScrollDelta.y; Input.GetAxis("Mouse ScrollWheel") is a tenth of it).</summary>
 		public static float ScrollDelta { get; set; }
 
 		/// <summary>Holds or releases a mouse button; GetMouseButtonDown/Up are true during the next frame.</summary>

@@ -258,12 +258,12 @@ namespace UnityEngine
 		public static bool GetButtonDown(string name) => false;
 		public static bool GetButtonUp(string name) => false;
 
-		/// <summary>"Mouse ScrollWheel" is the frame's scroll; "Mouse X"/"Mouse Y" the frame's mouse move in pixels times 0.1.</summary>
+		/// <summary>"Mouse ScrollWheel" is the frame's scroll times 0.1 (0.1 a notch); "Mouse X"/"Mouse Y" the frame's mouse move in pixels times 0.1.</summary>
 		public static float GetAxis(string axisName)
 		{
 			switch (axisName)
 			{
-				case "Mouse ScrollWheel": return EngineHost.InputState.ScrollDelta;
+				case "Mouse ScrollWheel": return EngineHost.InputState.ScrollDelta * 0.1f;
 				case "Mouse X": return EngineHost.InputState.MouseDelta.x * 0.1f;
 				case "Mouse Y": return EngineHost.InputState.MouseDelta.y * 0.1f;
 				default: return 0f;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: AssetBundle. The conversion server's Unity build is not rebuilt, so a bundle holds
-// the uploaded model file itself; LoadAsset builds the model (an asset, not in the scene) with EngineHost.AsciiFbx.
+// the uploaded model file itself; LoadAsset builds the model (an asset, not in the scene) with EngineHost.AsciiFbx,
+// in metres as the conversion's import leaves it (file units are centimetres).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,6 +40,15 @@ namespace UnityEngine
             GameObject go;
             using (EngineHost.Scene.AssetScope()) go = EngineHost.AsciiFbx.Load(data, name);
             if (go == null) return null;
+            // The conversion's import turns the file's centimetres into metres, as the FBX path's ModelInfo expects.
+            foreach (var t in go.GetComponentsInChildren<Transform>(true)) if (t != go.transform) t.localPosition /= 100f;
+            foreach (var filter in go.GetComponentsInChildren<MeshFilter>(true))
+            {
+                var verts = filter.sharedMesh.vertices;
+                for (var i = 0; i < verts.Length; i++) verts[i] /= 100f;
+                filter.sharedMesh.vertices = verts;
+                filter.sharedMesh.RecalculateBounds();
+            }
             loaded[name] = go;
             return go;
         }

@@ -187,28 +187,35 @@ namespace EngineHost
             throw new InvalidOperationException("no object " + nameOrPath);
         }
 
+        // "NAME#N" or "PATH#N" picks the N-th match (1-based) in scene order, for rows whose names repeat.
         private static GameObject Search(string nameOrPath, bool includeInactive)
         {
             if (string.IsNullOrEmpty(nameOrPath)) return null;
             string key = nameOrPath.Trim().Trim('/');
+            int skip = 0, hash = key.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(key.Substring(hash + 1), out int n) && n >= 1)
+            {
+                skip = n - 1;
+                key = key.Substring(0, hash);
+            }
             bool isPath = key.Contains("/");
             foreach (var root in Scene.Roots)
             {
-                var hit = Search(root, root.name, key, isPath, includeInactive);
+                var hit = Search(root, root.name, key, isPath, includeInactive, ref skip);
                 if (hit != null) return hit;
             }
             return null;
         }
 
-        private static GameObject Search(GameObject go, string path, string key, bool isPath, bool includeInactive)
+        private static GameObject Search(GameObject go, string path, string key, bool isPath, bool includeInactive, ref int skip)
         {
             if (go == null || (!includeInactive && !go.activeSelf)) return null;
-            if (isPath ? (path == key || path.EndsWith("/" + key, StringComparison.Ordinal)) : go.name == key) return go;
+            if ((isPath ? (path == key || path.EndsWith("/" + key, StringComparison.Ordinal)) : go.name == key) && skip-- == 0) return go;
             var t = go.transform;
             for (int i = 0; i < t.childCount; i++)
             {
                 var c = t.GetChild(i).gameObject;
-                var hit = Search(c, path + "/" + c.name, key, isPath, includeInactive);
+                var hit = Search(c, path + "/" + c.name, key, isPath, includeInactive, ref skip);
                 if (hit != null) return hit;
             }
             return null;
