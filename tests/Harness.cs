@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
@@ -69,6 +70,18 @@ namespace ZHouse.Tests
             {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
+        }
+    }
+
+    /// <summary>Files and folders the tests make on disk.</summary>
+    public static class TestFiles
+    {
+        /// <summary>Creates a new empty folder under the temp folder, named prefix + a GUID; the caller deletes it.</summary>
+        public static string TempDir(string prefix)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
         }
     }
 
@@ -155,6 +168,38 @@ namespace ZHouse.Tests
         public string TextOf(string nameOrPath) => Find(nameOrPath).GetComponent<Text>().text;
 
         public T View<T>() where T : ViewBase => Singleton<ViewManager>.Inst.GetView<T>();
+
+        /// <summary>The list tile showing this name, or null.</summary>
+        public GameObject Tile(string name)
+        {
+            var list = Find("BlockListView/Content/BlockList");
+            return list.GetComponentsInChildren<Transform>()
+                .Where(t => t.name.StartsWith("BlockItem") && t.gameObject.activeInHierarchy)
+                .Select(t => t.gameObject)
+                .FirstOrDefault(g => g.transform.Find("Name").GetComponent<Text>().text == name);
+        }
+
+        /// <summary>A shown entry (named by its index) of one level of a cascading menu (MenuScroll): the menu's
+        /// first child is the column template "Scroll", and the columns are cloned after it, level 0 first.</summary>
+        public GameObject MenuEntry(string menuPath, int level, string entry)
+        {
+            var menu = Find(menuPath) ?? throw new InvalidOperationException("no shown " + menuPath);
+            var row = level + 1 < menu.transform.childCount ? menu.transform.GetChild(level + 1).Find("Viewport/Content/" + entry) : null;
+            if (row == null || !row.gameObject.activeInHierarchy)
+                throw new InvalidOperationException("no shown entry " + entry + " at level " + level + " of " + menuPath);
+            return row.gameObject;
+        }
+
+        /// <summary>The shown tag chip under scrollPath + "/Scroll/Content" whose Text child shows text.</summary>
+        public GameObject Chip(string scrollPath, string text)
+        {
+            var content = Find(scrollPath + "/Scroll/Content") ?? throw new InvalidOperationException("no shown " + scrollPath);
+            return content.transform.Cast<Transform>()
+                .Where(t => t.gameObject.activeSelf && t.Find("Text") != null)
+                .Select(t => t.gameObject)
+                .FirstOrDefault(g => g.transform.Find("Text").GetComponent<Text>().text == text)
+                ?? throw new InvalidOperationException("no shown chip " + text + " under " + scrollPath);
+        }
 
         /// <summary>The message of the box now shown (MsgBoxView), or null.</summary>
         public string MsgBox

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -16,16 +15,6 @@ namespace ZHouse.Tests
     public class ModelUploadTests
     {
         const string Form = "ModelDetailView/Content/Attribute/Scroll View/Viewport/Content/";
-
-        /// <summary>The list tile showing this name, or null.</summary>
-        static GameObject Tile(App app, string name)
-        {
-            var list = app.Find("BlockListView/Content/BlockList");
-            return list.GetComponentsInChildren<Transform>()
-                .Where(t => t.name.StartsWith("BlockItem") && t.gameObject.activeInHierarchy)
-                .Select(t => t.gameObject)
-                .FirstOrDefault(g => g.transform.Find("Name").GetComponent<Text>().text == name);
-        }
 
         /// <summary>Picks a dictionary entry of a select row by its dictNum.</summary>
         static void Select(App app, string row, string dictNum)
@@ -57,19 +46,19 @@ namespace ZHouse.Tests
 
                 app.Type(Form + "Name/Input", "测试方块");
                 app.Click(Form + "Category/Input");
-                app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                app.Click(Form + "Menu/Level1/Viewport/Content/0");
-                app.Click(Form + "Menu/Level2/Viewport/Content/1");
+                app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
+                app.Click(app.MenuEntry(Form + "Menu", 2, "1"));
                 Assert.Equal("家具/沙发/单人沙发", app.TextOf(Form + "Category/Input/Text"));
                 Select(app, "Shape", "1");
                 Select(app, "DistanceType", "1");
                 app.Type(Form + "Distance/Input", "300");
                 app.Click(Form + "Material/Input");
-                app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                app.Click(Form + "Menu/Level1/Viewport/Content/1");
+                app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                app.Click(app.MenuEntry(Form + "Menu", 1, "1"));
                 Assert.Equal("木材/清漆", app.TextOf(Form + "Material/Input/Text"));
                 app.Click(Form + "Color/Input");
-                app.Click(Form + "ColorScroll/Scroll/Content/白色");
+                app.Click(app.Chip(Form + "ColorScroll", "白色"));
 
                 app.Click("NexiStepBtn");
                 Assert.Equal("是否上传", app.MsgBox);
@@ -109,7 +98,7 @@ namespace ZHouse.Tests
                 app.Click("BtnFinish");
                 Assert.Null(app.View<ModelDetailView>());
                 Assert.Null(app.View<BlockUploadView>());
-                var tile = Tile(app, "测试方块");
+                var tile = app.Tile("测试方块");
                 Assert.NotNull(tile);
                 Assert.Equal(180, tile.transform.Find("Icon").GetComponent<Image>().sprite.texture.width);
             }
@@ -123,14 +112,13 @@ namespace ZHouse.Tests
             {
                 app.Login();
                 app.Click("TglGroup/Model");
-                app.Click(Tile(app, "北欧布艺沙发").transform.Find("BtnEdit").gameObject);
+                app.Click(app.Tile("北欧布艺沙发").transform.Find("BtnEdit").gameObject);
                 Assert.NotNull(app.View<ModelDetailView>());
                 Assert.Equal("北欧布艺沙发", app.Find(Form + "Name/Input").GetComponent<InputField>().text);
                 Assert.Equal("家具/沙发/多人沙发", app.TextOf(Form + "Category/Input/Text"));
                 Assert.Equal("600", app.Find(Form + "Width/Input").GetComponent<InputField>().text);
                 Assert.Equal("木材/原木", app.TextOf(Form + "Material/Input/Text"));
-                Assert.NotNull(app.Find("UpExampleView/Tools"));
-                Assert.Null(app.Find("UpExampleView/Emptyicon"));
+                Assert.Equal(12, ModelDetailControl.Model.Preview.ModelInfo.TrisCount);
                 Assert.True(app.Find("Thumbnail/AdjustBtn").GetComponent<Button>().interactable);
 
                 var count = app.Store.Blocks.Count;
@@ -147,10 +135,10 @@ namespace ZHouse.Tests
                 Assert.StartsWith("upload/1/11/1101/", block.icon);
                 Assert.True(File.Exists(Path.Combine(app.Store.DataDir, block.icon)));
                 Assert.Equal(count, app.Store.Blocks.Count);
-                Assert.NotNull(Tile(app, "北欧沙发二代"));
+                Assert.NotNull(app.Tile("北欧沙发二代"));
             }
         }
-    
+
         /// <summary>An ASCII FBX of a flat grid of n x n quads (2 n² faces), with a texture file when given.</summary>
         static string Grid(string folder, int n, string texture = null)
         {
@@ -179,7 +167,7 @@ namespace ZHouse.Tests
         public void BadFilesAndMissingPartsAreRefusedAndManyFacesAskForCompression()
         {
             if (Fresh.Enter()) return;
-            var dir = Path.Combine(Path.GetTempPath(), "zhouse-models-" + Guid.NewGuid().ToString("N"));
+            var dir = TestFiles.TempDir("zhouse-models-");
             Directory.CreateDirectory(Path.Combine(dir, "模型"));
             try
             {
@@ -217,9 +205,9 @@ namespace ZHouse.Tests
                     Assert.Equal("请输入名称", app.Tip);
                     app.Type(Form + "Name/Input", "网格");
                     app.Click(Form + "Category/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level2/Viewport/Content/0");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 2, "0"));
                     app.Click("NexiStepBtn");
                     Assert.Equal("尚未上传模型", app.Tip);
 

@@ -10,20 +10,10 @@ namespace ZHouse.Tests
     {
         const string RowsPath = "ProductView/Content/Scroll/Viewport/Content";
 
-        /// <summary>The list tile showing this name, or null.</summary>
-        static GameObject Tile(App app, string name)
-        {
-            var list = app.Find("BlockListView/Content/BlockList");
-            return list.GetComponentsInChildren<Transform>()
-                .Where(t => t.name.StartsWith("BlockItem") && t.gameObject.activeInHierarchy)
-                .Select(t => t.gameObject)
-                .FirstOrDefault(g => g.transform.Find("Name").GetComponent<Text>().text == name);
-        }
-
         /// <summary>The shown product button of a tile (BtnAddProduct or BtnEditProduct), or null.</summary>
         static GameObject ProductButton(App app, string tile, string button)
         {
-            var go = Tile(app, tile).transform.Find("Product/" + button).gameObject;
+            var go = app.Tile(tile).transform.Find("Product/" + button).gameObject;
             return go.activeInHierarchy ? go : null;
         }
 
@@ -122,7 +112,7 @@ namespace ZHouse.Tests
             {
                 app.Login();
                 app.Click("TglGroup/Model");
-                var tile = Tile(app, "北欧布艺沙发");
+                var tile = app.Tile("北欧布艺沙发");
                 Assert.False(tile.transform.Find("Product").gameObject.activeSelf);
                 app.Click(tile.transform.Find("NoLimite").gameObject);
                 Assert.StartsWith("您无权编辑商品信息", app.MsgBox);
@@ -130,13 +120,13 @@ namespace ZHouse.Tests
                 Assert.Null(app.View<ProductView>());
 
                 app.Store.GrantRight(App.Phone, App.ProductRight, expired: true);
-                app.Click(Tile(app, "北欧布艺沙发").transform.Find("NoLimite").gameObject);
+                app.Click(app.Tile("北欧布艺沙发").transform.Find("NoLimite").gameObject);
                 Assert.StartsWith("您的商品编辑权限已失效", app.MsgBox);
                 app.Click("BtnOk");
                 Assert.Null(app.View<ProductView>());
 
                 app.Store.GrantRight(App.Phone, App.ProductRight);
-                app.Click(Tile(app, "北欧布艺沙发").transform.Find("NoLimite").gameObject);
+                app.Click(app.Tile("北欧布艺沙发").transform.Find("NoLimite").gameObject);
                 Assert.NotNull(app.View<ProductView>());
                 Assert.Equal("600*400*800", Value(app, "尺寸"));
             }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Assets.QuateDor.ZHouse.View.CutImage;
@@ -45,8 +44,7 @@ namespace ZHouse.Tests
         public void NewTextureIsCutRenderedUploadedAndListed()
         {
             if (Fresh.Enter()) return;
-            var dir = Path.Combine(Path.GetTempPath(), "zhouse-tex-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            var dir = TestFiles.TempDir("zhouse-tex-");
             try
             {
                 using (var app = new App())
@@ -70,16 +68,16 @@ namespace ZHouse.Tests
 
                     app.Type(Form + "Name/Input", "测试贴图");
                     app.Click(Form + "Category/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level2/Viewport/Content/1");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 2, "1"));
                     Assert.Equal("贴图/地面/瓷砖", app.TextOf(Form + "Category/Input/Text"));
                     app.Click(Form + "Material/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/1");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "1"));
                     Assert.Equal("木材/清漆", app.TextOf(Form + "Material/Input/Text"));
                     app.Click(Form + "Color/Input");
-                    app.Click(Form + "ColorScroll/Scroll/Content/白色");
+                    app.Click(app.Chip(Form + "ColorScroll", "白色"));
 
                     app.Click("BtnRender");
                     var percent = app.Find("Render/Progress/Text").GetComponent<Text>();
@@ -147,8 +145,7 @@ namespace ZHouse.Tests
         public void MissingFilesImagesAndValuesAreRefusedAndASmallImageHasNoHighCopy()
         {
             if (Fresh.Enter()) return;
-            var dir = Path.Combine(Path.GetTempPath(), "zhouse-tex-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            var dir = TestFiles.TempDir("zhouse-tex-");
             try
             {
                 using (var app = new App())
@@ -187,14 +184,14 @@ namespace ZHouse.Tests
                     app.Click("BtnStep");
                     Assert.Equal("请选择类目", app.Tip);
                     app.Click(Form + "Category/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/1");
-                    app.Click(Form + "Menu/Level2/Viewport/Content/0");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "1"));
+                    app.Click(app.MenuEntry(Form + "Menu", 2, "0"));
                     app.Click("BtnStep");
                     Assert.Equal("请选择材质", app.Tip);
                     app.Click(Form + "Material/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/1");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/0");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "1"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
                     app.Type(Form + "Width/Input", "");
                     app.Click("BtnStep");
                     Assert.Equal("请输入宽度", app.Tip);
@@ -209,12 +206,12 @@ namespace ZHouse.Tests
                     var render = app.Find("Render/Image").GetComponent<RawImage>();
                     Assert.NotNull(render.texture);
                     app.Click(Form + "Material/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/1");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/0");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "1"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
                     Assert.NotNull(render.texture);
                     app.Click(Form + "Material/Input");
-                    app.Click(Form + "Menu/Level0/Viewport/Content/0");
-                    app.Click(Form + "Menu/Level1/Viewport/Content/0");
+                    app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
+                    app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
                     Assert.Null(render.texture);
                     Assert.NotNull(app.Find("Render/BtnRender"));
 

@@ -21,8 +21,7 @@ namespace ZHouse.Tests
         {
             if (Fresh.Enter()) return;
             var config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            var dir = Path.Combine(Path.GetTempPath(), "zhouse-config-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            var dir = TestFiles.TempDir("zhouse-config-");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
             try
             {

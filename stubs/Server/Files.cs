@@ -40,8 +40,9 @@ public sealed partial class Store
             if (SafeRelative(category) is not { } cat) return "分类无效";
             if (file == null || file.Length == 0) return "缺少模型文件";
             if (!int.TryParse(size, out var edge) || edge <= 0) return "贴图尺寸无效";
-            // The face percentage is formatted in the client's culture, so "25,000" means 25.
-            if (!double.TryParse((face ?? "").Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var percent) || percent <= 0 || percent > 100)
+            // The face percentage is formatted in the client's culture, so "25,000" means 25; more
+            // than 100 (a face count chosen above the model's own) keeps every face.
+            if (!double.TryParse((face ?? "").Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var percent) || percent <= 0)
                 return "面数比例无效";
             foreach (var platform in Platforms) WriteFile($"upload/{cat}/{uuid}/{platform}/zbj_{uuid}.zbj", file);
             (job.category, job.uploaded, job.stage) = (cat, true, -1);

@@ -66,7 +66,6 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             _category.SetCode(_data.firstCategoryCode, _data.secondCategoryCode, _data.thirdCategoryCode);
             _category.SetData(BlockListControl.Inst.GetCategoryByCode(_data), BlockListControl.Model.CatalogList);
             _category.SetId(_data.categoryId);
-            AttributeNames.FollowMenu(_category, menuObj);
             _category.OnSelect = OnSelectCategory;
 
             _width = new InputItem(root.Find("Width").gameObject, "宽", _data.threeDimensionX.ToString());
@@ -77,7 +76,6 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             _distance.OnEndEdit = value => OnEndEditDistance?.Invoke(value);
 
             _material = new MaterialItem(root.Find("Material").gameObject, menu);
-            AttributeNames.FollowMenu(_material, menuObj);
             _material.SetData(_data.materialBallCode, BlockListControl.Model.MaterialList ?? new List<MaterialData>());
 
             _colorScroll = root.Find("ColorScroll").gameObject;
@@ -241,8 +239,6 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                 _tagLoaded = true;
                 SetTag(_color, TagId.Color, list);
                 SetTag(_style, TagId.Style, list);
-                AttributeNames.NameChips(_colorScroll);
-                AttributeNames.NameChips(_styleScroll);
             });
         }
 

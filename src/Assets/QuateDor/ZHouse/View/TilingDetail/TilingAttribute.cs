@@ -50,11 +50,9 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             _category.SetCode(_data.firstCategoryCode, _data.secondCategoryCode, _data.thirdCategoryCode);
             _category.SetData(BlockListControl.Inst.GetCategoryByCode(_data), BlockListControl.Model.CatalogList);
             _category.SetId(_data.categoryId);
-            AttributeNames.FollowMenu(_category, menuObj);
             _category.OnSelect = () => LoadTags(_category.ThirdCode);
 
             _material = new MaterialItem(root.Find("Material").gameObject, menu);
-            AttributeNames.FollowMenu(_material, menuObj);
             _material.SetData(_data.materialBallCode, BlockListControl.Model.MaterialList ?? new List<MaterialData>());
             _material.OnSelect = () => OnSelectMat?.Invoke(_material.StringValue);
 
@@ -175,8 +173,6 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
                 _tagLoaded = true;
                 SetTag(_color, TagId.Color, list);
                 SetTag(_style, TagId.Style, list);
-                AttributeNames.NameChips(_colorScroll);
-                AttributeNames.NameChips(_styleScroll);
             });
         }
 
