@@ -88,11 +88,6 @@ public static class UnityExtensions
         component.GetRectrf().anchoredPosition = pos;
     }
 
-    public static void SetAnchoredPos(this Component component, float x, float y)
-    {
-        component.GetRectrf().anchoredPosition = new Vector2(x, y);
-    }
-
     public static void SetAnchoredPosX(this GameObject go, float x)
     {
         go.GetRectrf().SetAnchoredPosX(x);
@@ -117,16 +112,6 @@ public static class UnityExtensions
         var pos = rect.anchoredPosition;
         pos.y = y;
         rect.anchoredPosition = pos;
-    }
-
-    public static void SetSizeDelta(this GameObject go, Vector2 size)
-    {
-        go.GetRectrf().sizeDelta = size;
-    }
-
-    public static void SetSizeDelta(this GameObject go, float x, float y)
-    {
-        go.GetRectrf().sizeDelta = new Vector2(x, y);
     }
 
     public static void SetSizeDelta(this Component component, Vector2 size)

@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
 using QuateDor.ZHouse.Unity.Common;
+using QuateDor.ZHouse.Unity.Managers;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace Assets.QuateDor.ZHouse.Common
 {
@@ -11,23 +10,11 @@ namespace Assets.QuateDor.ZHouse.Common
     /// the frame of AddHide is ignored), or at once on Trigger. Registering another panel that is not
     /// inside the current one first hides the current one, as a press outside it would.
     /// </summary>
-    public class ClickHide
+    public class ClickHide : Singleton<ClickHide>
     {
-        private static ClickHide _inst;
-
         private GameObject _panel;
         private Action _onHide;
         private int _addFrame;
-
-        public static ClickHide Inst
-        {
-            get
-            {
-                if (_inst == null)
-                    _inst = new ClickHide();
-                return _inst;
-            }
-        }
 
         public void AddHide(GameObject panel)
         {
@@ -86,16 +73,7 @@ namespace Assets.QuateDor.ZHouse.Common
 
         private bool IsPressOnPanel()
         {
-            var eventSystem = EventSystem.current;
-            if (eventSystem == null)
-                return false;
-            var data = new PointerEventData(eventSystem)
-            {
-                position = Input.mousePosition
-            };
-            var results = new List<RaycastResult>();
-            eventSystem.RaycastAll(data, results);
-            foreach (var result in results)
+            foreach (var result in InputManager.RaycastUI())
             {
                 if (result.gameObject != null && IsInside(result.gameObject, _panel))
                     return true;

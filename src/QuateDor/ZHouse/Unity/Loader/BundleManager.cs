@@ -12,21 +12,9 @@ namespace QuateDor.ZHouse.Unity.Loader
     /// Asset bundles from AssetServer/Platform/name, kept loaded until RemoveBundle. The asset taken
     /// from a bundle is the one named after the bundle file.
     /// </summary>
-    public class BundleManager
+    public class BundleManager : Singleton<BundleManager>
     {
-        private static BundleManager _inst;
-
         private readonly Dictionary<string, AssetBundle> _bundles = new Dictionary<string, AssetBundle>();
-
-        public static BundleManager Inst
-        {
-            get
-            {
-                if (_inst == null)
-                    _inst = new BundleManager();
-                return _inst;
-            }
-        }
 
         /// <summary>
         /// Calls back with the asset, or null when the bundle or the asset cannot be loaded.

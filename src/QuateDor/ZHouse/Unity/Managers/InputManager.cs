@@ -44,19 +44,24 @@ namespace QuateDor.ZHouse.Unity.Managers
         /// </summary>
         public static bool HitUI
         {
-            get
+            get { return RaycastUI().Count > 0; }
+        }
+
+        /// <summary>
+        /// The UI elements under the pointer; none without an event system.
+        /// </summary>
+        public static List<RaycastResult> RaycastUI()
+        {
+            var results = new List<RaycastResult>();
+            var eventSystem = EventSystem.current;
+            if (eventSystem == null)
+                return results;
+            var data = new PointerEventData(eventSystem)
             {
-                var eventSystem = EventSystem.current;
-                if (eventSystem == null)
-                    return false;
-                var data = new PointerEventData(eventSystem)
-                {
-                    position = Input.mousePosition
-                };
-                var results = new List<RaycastResult>();
-                eventSystem.RaycastAll(data, results);
-                return results.Count > 0;
-            }
+                position = Input.mousePosition
+            };
+            eventSystem.RaycastAll(data, results);
+            return results;
         }
 
         /// <summary>

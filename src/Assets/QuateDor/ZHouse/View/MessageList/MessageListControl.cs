@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.QuateDor.ZHouse.Common;
 using Assets.QuateDor.ZHouse.View.Code;
-using QuateDor.ZHouse.Unity.Common;
 using QuateDor.ZHouse.Unity.Http;
-using QuateDor.ZHouse.Unity.Managers;
 
 namespace Assets.QuateDor.ZHouse.View.MessageList
 {

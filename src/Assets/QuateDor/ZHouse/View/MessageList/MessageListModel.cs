@@ -6,13 +6,11 @@ using Assets.QuateDor.ZHouse.View.Code;
 namespace Assets.QuateDor.ZHouse.View.MessageList
 {
     /// <summary>
-    /// Holds the unread count shown on the title bar badge and the messages loaded so far.
+    /// Passes the unread count on to the title bar badge and holds the messages loaded so far.
     /// </summary>
     public class MessageListModel : ModelBase
     {
         public Action<int> OnNoreadCountChanged;
-
-        public int NoreadCount;
 
         public List<MessageData> MessageList = new List<MessageData>();
 
@@ -24,13 +22,11 @@ namespace Assets.QuateDor.ZHouse.View.MessageList
 
         public void SetNoreadCount(int count)
         {
-            NoreadCount = count;
             OnNoreadCountChanged?.Invoke(count);
         }
 
         public override void Reset()
         {
-            NoreadCount = 0;
             MessageList.Clear();
             PageIndex = 0;
             TotalPages = 0;

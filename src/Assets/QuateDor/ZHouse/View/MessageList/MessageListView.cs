@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Assets.QuateDor.ZHouse.Common;
 using Assets.QuateDor.ZHouse.View.Code;
 using Assets.QuateDor.ZHouse.View.Tip;
 using QuateDor.ZHouse.Unity.Common;

@@ -28,8 +28,6 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
         private readonly MaterialItem _material;
         private readonly TagItem _color;
         private readonly TagItem _style;
-        private readonly GameObject _colorScroll;
-        private readonly GameObject _styleScroll;
         private readonly InputItem _width;
         private readonly InputItem _height;
         private readonly List<AttributeItem> _items;
@@ -56,10 +54,8 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             _material.SetData(_data.materialBallCode, BlockListControl.Model.MaterialList ?? new List<MaterialData>());
             _material.OnSelect = () => OnSelectMat?.Invoke(_material.StringValue);
 
-            _colorScroll = root.Find("ColorScroll").gameObject;
-            _styleScroll = root.Find("StyleScroll").gameObject;
-            _color = new TagItem(root.Find("Color").gameObject, "颜色", new SelectScroll(_colorScroll));
-            _style = new TagItem(root.Find("Style").gameObject, "风格", new SelectScroll(_styleScroll));
+            _color = new TagItem(root.Find("Color").gameObject, "颜色", new SelectScroll(root.Find("ColorScroll").gameObject));
+            _style = new TagItem(root.Find("Style").gameObject, "风格", new SelectScroll(root.Find("StyleScroll").gameObject));
             // The tag rows wait for the tag groups of a chosen category.
             _color.Disable();
             _style.Disable();
