@@ -18,13 +18,6 @@ namespace DG.Tweening
             return this;
         }
 
-        // Removes the tween; with complete true it first jumps to the end and fires OnComplete.
-        public void Kill(bool complete = false)
-        {
-            if (!TweenRunner.Remove(this)) return;
-            if (complete && Alive()) { Apply(1); onComplete?.Invoke(); }
-        }
-
         internal abstract bool Alive();
         internal abstract void Begin();
         internal abstract void Apply(float t);
@@ -69,8 +62,6 @@ namespace DG.Tweening
             Tweens.Add(tween);
             return tween;
         }
-
-        internal static bool Remove(Tween tween) { return Tweens.Remove(tween); }
 
         private void Update()
         {

@@ -38,25 +38,6 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly DateTime _until;
-		public WaitForSecondsRealtime(float time) { _until = DateTime.UtcNow.AddSeconds(time); }
-		public override bool keepWaiting => DateTime.UtcNow < _until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> _p;
-		public WaitUntil(Func<bool> predicate) { _p = predicate; }
-		public override bool keepWaiting => !_p();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> _p;
-		public WaitWhile(Func<bool> predicate) { _p = predicate; }
-		public override bool keepWaiting => _p();
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;

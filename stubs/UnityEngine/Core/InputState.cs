@@ -40,9 +40,6 @@ namespace EngineHost
 		internal static bool ButtonUp(int b) => s_buttonsUp.Contains(b);
 		internal static bool Key(KeyCode k) => s_keys.Contains(k) || (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && s_buttons.Contains(k - KeyCode.Mouse0));
 		internal static bool KeyDown(KeyCode k) => s_keysDown.Contains(k) || (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && s_buttonsDown.Contains(k - KeyCode.Mouse0));
-		internal static bool KeyUp(KeyCode k) => s_keysUp.Contains(k) || (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && s_buttonsUp.Contains(k - KeyCode.Mouse0));
-		internal static bool AnyKey => s_keys.Count > 0 || s_buttons.Count > 0;
-		internal static bool AnyKeyDown => s_keysDown.Count > 0 || s_buttonsDown.Count > 0;
 
 		/// <summary>End of frame: edges and scroll are cleared, keys pressed once are released.</summary>
 		internal static void EndFrame()

@@ -8,7 +8,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	internal sealed class NoCloneAttribute : Attribute { }
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
 	public class Object
 	{
@@ -21,8 +20,6 @@ namespace UnityEngine
 		public string name { get => GetName(); set => SetName(value); }
 		internal virtual string GetName() => _name;
 		internal virtual void SetName(string value) => _name = value ?? "";
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() => _instanceId;
 
 		internal bool IsAlive => !_destroyed;
 
@@ -50,41 +47,16 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Cloner.Instantiate(original, null, false, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Cloner.Instantiate(original, parent, false, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)EngineHost.Cloner.Instantiate(original, parent, worldPositionStays, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineHost.Cloner.Instantiate(original, null, false, (position, rotation));
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)EngineHost.Cloner.Instantiate(original, parent, false, (position, rotation));
 		public static Object Instantiate(Object original) => EngineHost.Cloner.Instantiate(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => EngineHost.Cloner.Instantiate(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => EngineHost.Cloner.Instantiate(original, parent, instantiateInWorldSpace, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineHost.Cloner.Instantiate(original, null, false, (position, rotation));
 
 		/// <summary>Deferred to the end of the frame (OnDisable, OnDestroy, whole hierarchy); afterwards the object == null.</summary>
 		public static void Destroy(Object obj) => EngineHost.Scene.ScheduleDestroy(obj, 0f);
-		public static void Destroy(Object obj, float t) => EngineHost.Scene.ScheduleDestroy(obj, t);
 		public static void DestroyImmediate(Object obj) => EngineHost.Scene.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineHost.Scene.DestroyNow(obj);
-		public static void DontDestroyOnLoad(Object target) { }
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (var c in EngineHost.Scene.AllSceneComponents(false)) if (c is T t) return t;
-			return null;
-		}
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			var list = new System.Collections.Generic.List<T>();
-			foreach (var c in EngineHost.Scene.AllSceneComponents(false)) if (c is T t) list.Add(t);
-			return list.ToArray();
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class NonReorderableAttribute : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
@@ -93,8 +65,4 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
 }

@@ -40,16 +40,9 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { lock (s_lock) { var d = Data; Remove(d, key); d.Strings[key] = value ?? ""; Write(); } }
 		public static void SetInt(string key, int value) { lock (s_lock) { var d = Data; Remove(d, key); d.Ints[key] = value; Write(); } }
-		public static void SetFloat(string key, float value) { lock (s_lock) { var d = Data; Remove(d, key); d.Floats[key] = value; Write(); } }
-		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) { lock (s_lock) return Data.Strings.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) { lock (s_lock) return Data.Ints.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key) => GetFloat(key, 0f);
 		public static float GetFloat(string key, float defaultValue) { lock (s_lock) return Data.Floats.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static bool HasKey(string key) { lock (s_lock) { var d = Data; return d.Strings.ContainsKey(key) || d.Ints.ContainsKey(key) || d.Floats.ContainsKey(key); } }
-		public static void DeleteKey(string key) { lock (s_lock) { Remove(Data, key); Write(); } }
-		public static void DeleteAll() { lock (s_lock) { s_store = new Store(); Write(); } }
 		public static void Save() { lock (s_lock) Write(); }
 
 		static void Write()

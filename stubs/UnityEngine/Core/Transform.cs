@@ -19,12 +19,10 @@ namespace UnityEngine
 		internal Transform() { }
 
 		// ---- hierarchy ----
-		public Transform parent { get => _parent; set => SetParent(value, true); }
-		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
+		public Transform parent => _parent;
 		public int childCount => _children.Count;
 		public Transform GetChild(int index) => _children[index];
 		public IEnumerator GetEnumerator() => new List<Transform>(_children).GetEnumerator();
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
 		/// <summary>'/'-separated path; each segment is a direct child (inactive ones too) with exactly that name.</summary>
 		public Transform Find(string n)
@@ -41,9 +39,7 @@ namespace UnityEngine
 			}
 			return cur;
 		}
-		public Transform FindChild(string n) => Find(n);
 
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == _parent) return;
@@ -73,7 +69,6 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
 		List<Transform> Siblings => _parent != null ? _parent._children : null;
-		public int GetSiblingIndex() => _parent != null ? _parent._children.IndexOf(this) : EngineHost.Scene.RootIndex(_gameObject);
 		public void SetSiblingIndex(int index)
 		{
 			var s = Siblings;
@@ -82,8 +77,6 @@ namespace UnityEngine
 			s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
 		}
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void DetachChildren() { foreach (var c in new List<Transform>(_children)) c.SetParent(null, true); }
 
 		// ---- local values ----
 		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
@@ -107,64 +100,40 @@ namespace UnityEngine
 			get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
 			set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-		public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			var s = lossyScale; var v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-		public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
 
-		public void Translate(Vector3 t) => Translate(t, Space.Self);
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
 		public void Translate(Vector3 t, Space space) => position += space == Space.Self ? TransformDirection(t) : t;
-		public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
-		public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-		public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
 		public void Rotate(Vector3 euler, Space space)
 		{
 			var q = Quaternion.Euler(euler);
 			if (space == Space.Self) localRotation = _localRotation * q;
 			else rotation = q * rotation;
 		}
-		public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 		public void Rotate(Vector3 axis, float angle, Space space)
 		{
 			var q = Quaternion.AngleAxis(angle, axis);
 			if (space == Space.Self) localRotation = _localRotation * q; else rotation = q * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			var d = worldPosition - position;
 			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-		public bool hasChanged { get; set; }
 	}
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-		public enum Axis { Horizontal = 0, Vertical = 1 }
-
 		internal Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f);
 		internal Vector2 _sizeDelta = new Vector2(100, 100), _pivot = new Vector2(0.5f, 0.5f);
 
@@ -176,11 +145,6 @@ namespace UnityEngine
 			get => new Vector2(_localPosition.x, _localPosition.y);
 			set => _localPosition = new Vector3(value.x, value.y, _localPosition.z);
 		}
-		public Vector3 anchoredPosition3D
-		{
-			get => _localPosition;
-			set => _localPosition = value;
-		}
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
 		public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
 		public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
@@ -188,12 +152,10 @@ namespace UnityEngine
 		public Vector2 offsetMin
 		{
 			get => anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
-			set { var d = value - offsetMin; _sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - _pivot); }
 		}
 		public Vector2 offsetMax
 		{
 			get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
-			set { var d = value - offsetMax; _sizeDelta += d; anchoredPosition += Vector2.Scale(d, _pivot); }
 		}
 
 		Vector2 ParentSize()
@@ -226,29 +188,11 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			var stretch = _anchorMax - _anchorMin; var ps = ParentSize();
-			if (axis == Axis.Horizontal) _sizeDelta.x = size - stretch.x * ps.x; else _sizeDelta.y = size - stretch.y * ps.y;
-		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			bool h = edge == Edge.Left || edge == Edge.Right;
-			float a = edge == Edge.Left || edge == Edge.Bottom ? 0 : 1;
-			if (h) { _anchorMin.x = _anchorMax.x = a; _sizeDelta.x = size; var p = anchoredPosition; p.x = a == 0 ? inset + size * _pivot.x : -inset - size * (1 - _pivot.x); anchoredPosition = p; }
-			else { _anchorMin.y = _anchorMax.y = a; _sizeDelta.y = size; var p = anchoredPosition; p.y = a == 0 ? inset + size * _pivot.y : -inset - size * (1 - _pivot.y); anchoredPosition = p; }
-		}
 		public void GetLocalCorners(Vector3[] corners)
 		{
 			var r = rect;
 			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
 			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
 		}
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			GetLocalCorners(corners);
-			for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
-		}
-		public void ForceUpdateRectTransforms() { }
 	}
 }
