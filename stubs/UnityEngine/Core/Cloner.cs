@@ -42,7 +42,7 @@ namespace EngineHost
 		{
 			var dst = new GameObject(src.name, true, false);
 			dst._activeSelf = src._activeSelf;
-			dst.layer = src.layer; dst.tag = src.tag; dst.isStatic = src.isStatic;
+			dst.layer = src.layer;
 			map[src] = dst;
 			map[src._transform] = dst._transform;
 			pairs.Add((src._transform, dst._transform));

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal MonoBehaviour _owner;
 		internal IEnumerator _routine;
 		internal bool _done;
-		internal string _invokeName;
 		internal Coroutine _waitingOn;            // child coroutine this one waits for
 		internal Coroutine _nested;               // nested IEnumerator run as part of this one
 		internal readonly List<Coroutine> _waiters = new List<Coroutine>();
@@ -80,17 +79,9 @@ namespace EngineHost
 			c._done = true;
 			if (c._nested != null) Stop(c._nested);
 		}
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (var c in All.ToArray()) if (c._owner == (object)owner && c._routine == routine) Stop(c);
-		}
 		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (var c in All.ToArray()) if (c._owner == (object)owner) Stop(c);
-		}
-		internal static void StopInvokes(MonoBehaviour owner, string name)
-		{
-			foreach (var c in All.ToArray()) if (c._owner == (object)owner && c._invokeName != null && (name == null || c._invokeName == name)) Stop(c);
 		}
 
 		/// <summary>Runs the coroutine until it yields something to wait for, or ends.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject (components, activation, layer, tag, Find).
+// Stand-in for the Unity engine: GameObject (components, activation, layer, Find).
 using System;
 using System.Collections.Generic;
 
@@ -11,9 +11,7 @@ namespace UnityEngine
 		[NoClone] internal bool _activeSelf = true;
 		[NoClone] internal bool _isAsset;
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) { Init(name, EngineHost.Scene.CreatingAssets, true); }
 		public GameObject(string name, params Type[] components)
 		{
@@ -45,8 +43,6 @@ namespace UnityEngine
 			}
 		}
 		internal bool InScene => !_isAsset && !_destroyed;
-		public bool isStatic { get; set; }
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -81,15 +77,7 @@ namespace UnityEngine
 			foreach (var c in _components) if (!c._destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (var c in _components) if (!c._destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-			return null;
-		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); Collect(this, typeof(T), l); return l.ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); Collect(this, typeof(T), results); }
-		public Component[] GetComponents(Type type) { var l = new List<Component>(); Collect(this, type, l); return l.ToArray(); }
 
 		static void Collect<T>(GameObject g, Type type, List<T> into)
 		{
@@ -98,7 +86,6 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) return null;
@@ -124,11 +111,6 @@ namespace UnityEngine
 			if (includeInactive || activeInHierarchy) CollectChildren(this, typeof(T), includeInactive, l);
 			return l.ToArray();
 		}
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			if (includeInactive || activeInHierarchy) CollectChildren(this, typeof(T), includeInactive, results);
-		}
 		static void CollectChildren<T>(GameObject g, Type type, bool includeInactive, List<T> into)
 		{
 			if (!includeInactive && !g._activeSelf) return;
@@ -136,9 +118,7 @@ namespace UnityEngine
 			foreach (var ch in g._transform._children) CollectChildren(ch._gameObject, type, includeInactive, into);
 		}
 
-		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
 		public Component GetComponentInParent(Type type, bool includeInactive)
 		{
 			for (Transform t = _transform; t != null; t = t._parent)
@@ -150,17 +130,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			var l = new List<T>();
-			for (Transform t = _transform; t != null; t = t._parent)
-				if (includeInactive || t._gameObject.activeInHierarchy) Collect(t._gameObject, typeof(T), l);
-			return l.ToArray();
-		}
-
-		public void SendMessage(string methodName) => EngineHost.Lifecycle.SendMessage(this, methodName);
-		public void SendMessage(string methodName, object value) => EngineHost.Lifecycle.SendMessage(this, methodName, value);
 
 		/// <summary>The first active scene object with this name (a '/' path is matched from a root).</summary>
 		public static GameObject Find(string name)
@@ -195,12 +164,6 @@ namespace UnityEngine
 				var r = FindActive(ch._gameObject, name);
 				if (r != null) return r;
 			}
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (var c in EngineHost.Scene.AllSceneComponents(false)) if (c is Transform t && t.gameObject.tag == tag) return t.gameObject;
 			return null;
 		}
 	}

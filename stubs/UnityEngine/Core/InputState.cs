@@ -9,7 +9,7 @@ namespace EngineHost
 	{
 		static Vector3 s_mouse, s_frameStartMouse;
 		static readonly HashSet<int> s_buttons = new HashSet<int>(), s_buttonsDown = new HashSet<int>(), s_buttonsUp = new HashSet<int>();
-		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>(), s_pressedOnce = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_pressedOnce = new HashSet<KeyCode>();
 
 		/// <summary>Mouse position in screen pixels; its change during a frame is Input.GetAxis("Mouse X"/"Mouse Y").</summary>
 		public static Vector3 MousePosition { get => s_mouse; set => s_mouse = value; }
@@ -25,11 +25,11 @@ namespace EngineHost
 			else if (s_buttons.Remove(button)) s_buttonsUp.Add(button);
 		}
 
-		/// <summary>Holds or releases a key; GetKeyDown/Up are true during the next frame.</summary>
+		/// <summary>Holds or releases a key; GetKeyDown is true during the next frame.</summary>
 		public static void SetKey(KeyCode key, bool down)
 		{
 			if (down) { if (s_keys.Add(key)) s_keysDown.Add(key); }
-			else if (s_keys.Remove(key)) s_keysUp.Add(key);
+			else s_keys.Remove(key);
 		}
 
 		/// <summary>GetKeyDown and GetKey are true during the next frame; the key is released after it.</summary>
@@ -44,8 +44,8 @@ namespace EngineHost
 		/// <summary>End of frame: edges and scroll are cleared, keys pressed once are released.</summary>
 		internal static void EndFrame()
 		{
-			s_buttonsDown.Clear(); s_buttonsUp.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
-			foreach (var k in s_pressedOnce) if (s_keys.Remove(k)) s_keysUp.Add(k);
+			s_buttonsDown.Clear(); s_buttonsUp.Clear(); s_keysDown.Clear();
+			foreach (var k in s_pressedOnce) s_keys.Remove(k);
 			s_pressedOnce.Clear();
 			ScrollDelta = 0;
 			s_frameStartMouse = s_mouse;
@@ -54,7 +54,7 @@ namespace EngineHost
 		public static void Reset()
 		{
 			s_buttons.Clear(); s_keys.Clear(); s_pressedOnce.Clear();
-			s_buttonsDown.Clear(); s_buttonsUp.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
+			s_buttonsDown.Clear(); s_buttonsUp.Clear(); s_keysDown.Clear();
 			ScrollDelta = 0; s_mouse = s_frameStartMouse = Vector3.zero;
 		}
 	}

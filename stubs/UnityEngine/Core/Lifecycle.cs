@@ -26,7 +26,6 @@ namespace EngineHost
 			}
 		}
 
-		internal static bool Has(MonoBehaviour mb, string name) => Find(mb.GetType(), name) != null;
 
 		/// <summary>Calls the message if the behaviour defines it; an exception is logged, as Unity does.</summary>
 		internal static void Call(MonoBehaviour mb, string name)
@@ -35,24 +34,6 @@ namespace EngineHost
 			if (m == null) return;
 			try { m.Invoke(mb, null); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-		}
-
-		internal static void SendMessage(GameObject go, string name, object arg = null)
-		{
-			foreach (var c in go._components.ToArray())
-			{
-				if (!(c is MonoBehaviour mb)) continue;
-				MethodInfo m = null;
-				for (var t = mb.GetType(); t != null && m == null; t = t.BaseType)
-					foreach (var cand in t.GetMethods(Flags))
-						if (cand.Name == name && cand.GetParameters().Length == (arg == null ? 0 : 1)) { m = cand; break; }
-				if (m == null && arg != null)
-					for (var t = mb.GetType(); t != null && m == null; t = t.BaseType)
-						foreach (var cand in t.GetMethods(Flags)) if (cand.Name == name && cand.GetParameters().Length == 0) { m = cand; break; }
-				if (m == null) continue;
-				try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-			}
 		}
 
 		static bool Live(MonoBehaviour mb) => !mb._destroyed && mb._gameObject != null && mb._gameObject.InScene && mb._gameObject.activeInHierarchy;

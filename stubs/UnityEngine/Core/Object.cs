@@ -21,7 +21,6 @@ namespace UnityEngine
 		internal virtual string GetName() => _name;
 		internal virtual void SetName(string value) => _name = value ?? "";
 
-		internal bool IsAlive => !_destroyed;
 
 		public static bool operator ==(Object a, Object b)
 		{

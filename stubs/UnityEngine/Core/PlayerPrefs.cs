@@ -14,7 +14,6 @@ namespace UnityEngine
 		{
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
 		}
 
 		static readonly object s_lock = new object();
@@ -36,13 +35,12 @@ namespace UnityEngine
 		/// <summary>Forgets the in-memory values; the file is read again on next use.</summary>
 		internal static void ClearCache() { lock (s_lock) s_store = null; }
 
-		static void Remove(Store d, string key) { d.Strings.Remove(key); d.Ints.Remove(key); d.Floats.Remove(key); }
+		static void Remove(Store d, string key) { d.Strings.Remove(key); d.Ints.Remove(key); }
 
 		public static void SetString(string key, string value) { lock (s_lock) { var d = Data; Remove(d, key); d.Strings[key] = value ?? ""; Write(); } }
 		public static void SetInt(string key, int value) { lock (s_lock) { var d = Data; Remove(d, key); d.Ints[key] = value; Write(); } }
 		public static string GetString(string key, string defaultValue) { lock (s_lock) return Data.Strings.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static int GetInt(string key, int defaultValue) { lock (s_lock) return Data.Ints.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue) { lock (s_lock) return Data.Floats.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static void Save() { lock (s_lock) Write(); }
 
 		static void Write()

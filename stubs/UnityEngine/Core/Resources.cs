@@ -21,7 +21,6 @@ namespace UnityEngine
 		static string Norm(string path) => (path ?? "").Replace('\\', '/').Trim('/');
 
 		public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-		public static Object Load(string path) => Load(path, typeof(Object));
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -57,24 +56,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			path = Norm(path);
-			var dir = Path.Combine(Root, path);
-			var list = new List<Object>();
-			if (!Directory.Exists(dir)) return list.ToArray();
-			foreach (var f in Directory.GetFiles(dir, "*.prefab").OrderBy(x => x, StringComparer.Ordinal))
-			{
-				var o = Load((path.Length > 0 ? path + "/" : "") + Path.GetFileNameWithoutExtension(f), systemTypeInstance);
-				if (o != null) list.Add(o);
-			}
-			return list.ToArray();
-		}
-
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		// ---------------- prefab reader ----------------
 

@@ -20,12 +20,8 @@ namespace EngineHost
 		sealed class Closer : IDisposable { bool _d; public void Dispose() { if (!_d) { _d = true; t_assetDepth--; } } }
 		internal static bool CreatingAssets => t_assetDepth > 0;
 
-		/// <summary>True when the object is in the scene (not an asset template, not destroyed).</summary>
-		public static bool IsInScene(GameObject go) => go != null && go.InScene;
-
 		internal static void AddRoot(GameObject g) { if (!s_roots.Contains(g)) s_roots.Add(g); }
 		internal static void RemoveRoot(GameObject g) => s_roots.Remove(g);
-		internal static int RootIndex(GameObject g) => s_roots.IndexOf(g);
 		internal static void MoveRoot(GameObject g, int index)
 		{
 			if (!s_roots.Remove(g)) return;
@@ -44,19 +40,6 @@ namespace EngineHost
 		{
 			g._isAsset = asset;
 			foreach (var ch in g._transform._children) Mark(ch._gameObject, asset);
-		}
-
-		internal static IEnumerable<Component> AllSceneComponents(bool includeInactive)
-		{
-			var list = new List<Component>();
-			foreach (var r in RootsSnapshot()) Collect(r, includeInactive, list);
-			return list;
-		}
-		static void Collect(GameObject g, bool includeInactive, List<Component> into)
-		{
-			if (g._destroyed || (!includeInactive && !g._activeSelf)) return;
-			into.AddRange(g._components);
-			foreach (var ch in g._transform._children) Collect(ch._gameObject, includeInactive, into);
 		}
 
 		internal static void ScheduleDestroy(Object obj, float delay)

@@ -169,8 +169,6 @@ namespace EngineHost
             var mesh = new Mesh { name = ObjName(geo), vertices = verts };
             mesh.subMeshCount = Math.Max(1, subs.Count);
             for (var s = 0; s < subs.Count; s++) mesh.SetTriangles(subs[s].ToArray(), s);
-            mesh.RecalculateBounds();
-            mesh.RecalculateNormals();
             return mesh;
         }
 

@@ -3,7 +3,6 @@
 // in metres as the conversion's import leaves it (file units are centimetres).
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -22,13 +21,7 @@ namespace UnityEngine
             return new AssetBundle { data = binary };
         }
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            try { return LoadFromMemory(File.ReadAllBytes(path)); } catch (Exception) { return null; }
-        }
-
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 
         /// <summary>The model as a GameObject asset named <paramref name="name"/> (the same object on each call);
         /// null for other types or an unreadable file.</summary>
@@ -47,7 +40,6 @@ namespace UnityEngine
                 var verts = filter.sharedMesh.vertices;
                 for (var i = 0; i < verts.Length; i++) verts[i] /= 100f;
                 filter.sharedMesh.vertices = verts;
-                filter.sharedMesh.RecalculateBounds();
             }
             loaded[name] = go;
             return go;

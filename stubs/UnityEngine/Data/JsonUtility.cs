@@ -31,13 +31,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrEmpty(json)) return;
-            Overwrite(json, objectToOverwrite);
-        }
-
         public static string ToJson(object obj) { return ToJson(obj, false); }
 
         public static string ToJson(object obj, bool prettyPrint)

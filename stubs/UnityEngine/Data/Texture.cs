@@ -5,38 +5,29 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGBFloat = 11 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10 }
+    public enum TextureWrapMode { Repeat = 0 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
 
     public class Texture : Object
     {
         protected int w, h;
-        public virtual int width { get { return w; } set { w = value; } }
-        public virtual int height { get { return h; } set { h = value; } }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int anisoLevel { get; set; } = 1;
+        public virtual int width { get { return w; } }
+        public virtual int height { get { return h; } }
+        public TextureWrapMode wrapMode { get; }
     }
 
     public class Texture2D : Texture
     {
         byte[] px; // RGBA, bottom row first
         public TextureFormat format { get; private set; }
-        public bool isReadable { get { return true; } }
-        public int mipmapCount { get; private set; } = 1;
 
         Texture2D() : this(2, 2) { for (var i = 0; i < px.Length; i++) px[i] = 255; } // placeholder: blank white
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             Alloc(width, height, textureFormat);
-            mipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(Math.Max(width, height), 1), 2)) : 1;
         }
-
-        public override int width { get { return w; } set { throw new NotSupportedException("Texture2D.width can not be set"); } }
-        public override int height { get { return h; } set { throw new NotSupportedException("Texture2D.height can not be set"); } }
 
         void Alloc(int width, int height, TextureFormat f)
         {
@@ -67,14 +58,7 @@ namespace UnityEngine
             return v < 0 ? 0 : v >= n ? n - 1 : v;
         }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= w || y >= h) return;
-            Set((y * w + x) * 4, color);
-        }
-
         public Color[] GetPixels() { return GetPixels(0, 0, w, h); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -86,7 +70,6 @@ namespace UnityEngine
         }
 
         public void SetPixels(Color[] colors) { SetPixels(0, 0, w, h, colors); }
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
 
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -102,30 +85,9 @@ namespace UnityEngine
                 throw new ArgumentException("Texture rectangle is out of bounds (" + x + "," + y + "," + bw + "," + bh + ") for " + w + "x" + h);
         }
 
-        public Color32[] GetPixels32()
-        {
-            var r = new Color32[w * h];
-            for (var i = 0; i < r.Length; i++) r[i] = new Color32(px[i * 4], px[i * 4 + 1], px[i * 4 + 2], px[i * 4 + 3]);
-            return r;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < w * h) throw new ArgumentException("Array size must be at least width*height");
-            for (var i = 0; i < w * h; i++)
-            {
-                px[i * 4] = colors[i].r; px[i * 4 + 1] = colors[i].g; px[i * 4 + 2] = colors[i].b;
-                px[i * 4 + 3] = HasAlpha ? colors[i].a : (byte)255;
-            }
-        }
-
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
         public bool Resize(int width, int height) { Alloc(width, height, format); return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { Alloc(width, height, format); return true; }
-        public bool Reinitialize(int width, int height) { return Resize(width, height); }
-        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap) { return Resize(width, height, format, hasMipMap); }
 
         /// <summary>Copies the source rectangle of RenderTexture.active (blank: nothing is rendered) to (destX, destY).</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -186,33 +148,22 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth { get; set; }
         public int antiAliasing { get; set; } = 1;
-        public RenderTextureFormat format { get; set; }
-        public bool IsCreated() { return created; }
-        bool created;
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            w = width; h = height; this.depth = depth; this.format = format;
+            w = width; h = height;
         }
-
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
     }
 
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
-        Sprite() : this(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f), 100f) { } // placeholder
-        Sprite(Texture2D t, Rect r, Vector2 p, float ppu)
+        Sprite() : this(new Texture2D(2, 2)) { } // placeholder
+        Sprite(Texture2D t)
         {
-            texture = t; rect = r; pixelsPerUnit = ppu; pivot = new Vector2(p.x * r.width, p.y * r.height); // pivot in pixels
+            texture = t;
             if (t != null) name = t.name;
         }
 
@@ -221,7 +172,7 @@ namespace UnityEngine
         {
             if (texture == null || rect.x < 0 || rect.y < 0 || rect.width <= 0 || rect.height <= 0
                 || rect.x + rect.width > texture.width || rect.y + rect.height > texture.height) return null;
-            return new Sprite(texture, rect, pivot, pixelsPerUnit);
+            return new Sprite(texture);
         }
     }
 }

@@ -3,7 +3,7 @@
 // by the program).
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip = 0, Url = 1 }
+    public enum VideoSource { Url = 1 }
 
     public sealed class VideoPlayer : Behaviour
     {
@@ -12,7 +12,7 @@ namespace UnityEngine.Video
 
         public VideoSource source { get; set; }
         public string url { get; set; }
-        public RenderTexture targetTexture { get; set; }
+        public RenderTexture targetTexture { get; }
         const ulong ClipFrames = 300;
         const float ClipRate = 30f;
         double _time;
@@ -29,14 +29,12 @@ namespace UnityEngine.Video
                 if (isLooping && length > 0) return t % length;
                 return t < length ? t : length;
             }
-            set { _time = value; if (_playedFrom >= 0) _playedFrom = Time.time; }
         }
         public ulong frameCount { get; private set; }
         public float frameRate { get; private set; }
         public bool isPlaying { get { return _playedFrom >= 0 && (isLooping || time < frameCount / frameRate); } }
         public bool isPrepared { get; private set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool isLooping { get; set; }
+        public bool isLooping { get; }
 
         /// <summary>Fires prepareCompleted on the next frame.</summary>
         public void Prepare()

@@ -77,7 +77,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         /// <summary>postData null = GET, otherwise POST (an empty array posts an empty body).</summary>
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -159,7 +158,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !done; } }
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : prog; } }
-        public float uploadProgress { get { return done ? 1f : 0f; } }
         public int bytesDownloaded { get { return downloaded; } }
 
         /// <summary>Null on success; "404 Not Found" for an HTTP error; the exception's message when no answer came.</summary>
@@ -190,8 +188,5 @@ namespace UnityEngine
         }
 
         public void Dispose() { if (!done) cancel.Cancel(); }
-
-        public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
     }
 }

@@ -18,8 +18,8 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_RaycastTarget = true;
         [SerializeField] private Material m_Material;
 
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public virtual Color color { set { m_Color = value; } }
+        public virtual bool raycastTarget { set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
@@ -31,7 +31,6 @@ namespace UnityEngine.UI
                 if (m_Material == null) m_Material = new Material(Shader.Find("UI/Default"));
                 return m_Material;
             }
-            set { m_Material = value; }
         }
     }
 

@@ -8,14 +8,14 @@ namespace UnityEngine.UI
     {
         [SerializeField] private RectTransform m_Content;
 
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        public RectTransform content { set { m_Content = value; } }
     }
 
     public class CanvasScaler : UIBehaviour
     {
         [SerializeField] private Vector2 m_ReferenceResolution = new Vector2(800, 600);
 
-        public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+        public Vector2 referenceResolution { set { m_ReferenceResolution = value; } }
     }
 
     public class GraphicRaycaster : UIBehaviour { }

@@ -25,18 +25,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
-
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
-        }
     }
 
     public class Toggle : Selectable, IPointerClickHandler
@@ -76,7 +66,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_AllowSwitchOff;
 
-        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
+        public bool allowSwitchOff { get { return m_AllowSwitchOff; } }
 
         private Toggle[] Members()
         {
@@ -104,16 +94,14 @@ namespace UnityEngine.UI
 
         [SerializeField] private string m_Text = "";
         [SerializeField] private Graphic m_Placeholder;
-        [SerializeField] private Text m_TextComponent;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
-        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } }
 
-        // The setter shows the value in textComponent and fires onValueChanged only on a change.
+        // The setter fires onValueChanged only on a change.
         public string text
         {
             get { return m_Text; }
@@ -122,7 +110,6 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (m_Text == value) return;
                 m_Text = value;
-                if (m_TextComponent != null) m_TextComponent.text = value;
                 m_OnValueChanged.Invoke(value);
             }
         }
@@ -134,8 +121,8 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1;
         [SerializeField] private float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; m_Value = Clamp(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; m_Value = Clamp(m_Value); } }
+        public float minValue { set { m_MinValue = value; m_Value = Clamp(m_Value); } }
+        public float maxValue { set { m_MaxValue = value; m_Value = Clamp(m_Value); } }
         public float value { get { return m_Value; } set { m_Value = Clamp(value); } }
 
         private float Clamp(float v)

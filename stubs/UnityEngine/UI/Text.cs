@@ -12,7 +12,7 @@ namespace UnityEngine.UI
         [SerializeField] private int m_FontSize = 14;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public int fontSize { set { m_FontSize = value; } }
 
         // The width of the widest line, unwrapped, rich-text tags left out.
         public virtual float preferredWidth
@@ -113,7 +113,6 @@ namespace UnityEngine
 
     public class TextGenerator
     {
-        public int characterCount { get; private set; }
         public int characterCountVisible { get; private set; }
 
         public TextGenerator() { }
@@ -123,7 +122,6 @@ namespace UnityEngine
         {
             str = str ?? "";
             int lines;
-            characterCount = str.Length;
             characterCountVisible = UI.TextMetrics.Fit(str, settings.fontSize, settings.generationExtents.x, settings.generationExtents.y, out lines);
             return true;
         }

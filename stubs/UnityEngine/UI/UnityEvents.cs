@@ -1,11 +1,10 @@
-// Stand-in for the Unity engine: UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction).
+// Stand-in for the Unity engine: UnityEngine.Events (UnityEvent<T0>, UnityAction<T0>).
 // Only runtime listeners exist; Instantiate gives a clone fresh, empty events (core resets UnityEventBase fields).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
@@ -16,31 +15,16 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate d) { if (d != null) _listeners.Add(d); }
 
-        protected void Remove(Delegate d)
-        {
-            int i = _listeners.LastIndexOf(d);
-            if (i >= 0) _listeners.RemoveAt(i);
-        }
-
         // A snapshot, so listeners may add or remove listeners while the event runs.
         protected Delegate[] Snapshot() { return _listeners.ToArray(); }
 
         public void RemoveAllListeners() { _listeners.Clear(); }
     }
 
-    public class UnityEvent : UnityEventBase
-    {
-        public UnityEvent() { }
-        public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (var d in Snapshot()) ((UnityAction)d)(); }
-    }
-
     public class UnityEvent<T0> : UnityEventBase
     {
         public UnityEvent() { }
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0); }
     }
 }
