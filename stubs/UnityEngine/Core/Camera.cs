@@ -5,9 +5,8 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float fieldOfView { get; set; } = 60f;
+		public float fieldOfView { get; } = 60f;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public RenderTexture targetTexture { get; set; }
 		/// <summary>Stored as given (the program sets a pixel rect and reads its size back).</summary>
@@ -15,7 +14,6 @@ namespace UnityEngine
 		public Rect pixelRect
 		{
 			get { var r = rect; return r.width <= 1 && r.height <= 1 ? new Rect(r.x * TargetW, r.y * TargetH, r.width * TargetW, r.height * TargetH) : r; }
-			set => rect = value;
 		}
 		public int pixelWidth => (int)pixelRect.width;
 		public int pixelHeight => (int)pixelRect.height;
@@ -31,17 +29,10 @@ namespace UnityEngine
 			var t = transform;
 			var local = Quaternion.Inverse(t.rotation) * (p - t.position);
 			var pr = pixelRect;
-			float nx, ny;
-			if (orthographic)
-			{
-				nx = local.x / (orthographicSize * aspect); ny = local.y / orthographicSize;
-			}
-			else
-			{
-				float f = 1f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-				float z = Mathf.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
-				nx = local.x * f / aspect / z; ny = local.y * f / z;
-			}
+			// A perspective camera (the program's cameras are never orthographic).
+			float f = 1f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float z = Mathf.Abs(local.z) < 1e-6f ? 1e-6f : local.z;
+			float nx = local.x * f / aspect / z, ny = local.y * f / z;
 			return new Vector3(pr.x + (nx * 0.5f + 0.5f) * pr.width, pr.y + (ny * 0.5f + 0.5f) * pr.height, local.z);
 		}
 	}

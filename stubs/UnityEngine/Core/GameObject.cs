@@ -61,9 +61,6 @@ namespace UnityEngine
 			if (type == null) throw new ArgumentNullException(nameof(type));
 			if (typeof(Transform).IsAssignableFrom(type)) return _transform;
 			if (type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) throw new ArgumentException("Cannot add component of type " + type);
-			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c._gameObject = this;
 			_components.Add(c);

@@ -32,13 +32,12 @@ namespace EngineHost
 			else s_keys.Remove(key);
 		}
 
-		/// <summary>GetKeyDown and GetKey are true during the next frame; the key is released after it.</summary>
+		/// <summary>GetKeyDown is true during the next frame; the key is released after it.</summary>
 		public static void PressKey(KeyCode key) { SetKey(key, true); s_pressedOnce.Add(key); }
 
 		internal static bool Button(int b) => s_buttons.Contains(b);
 		internal static bool ButtonDown(int b) => s_buttonsDown.Contains(b);
 		internal static bool ButtonUp(int b) => s_buttonsUp.Contains(b);
-		internal static bool Key(KeyCode k) => s_keys.Contains(k) || (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && s_buttons.Contains(k - KeyCode.Mouse0));
 		internal static bool KeyDown(KeyCode k) => s_keysDown.Contains(k) || (k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6 && s_buttonsDown.Contains(k - KeyCode.Mouse0));
 
 		/// <summary>End of frame: edges and scroll are cleared, keys pressed once are released.</summary>

@@ -153,7 +153,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) => EngineHost.InputState.Button(button);
 		public static bool GetMouseButtonDown(int button) => EngineHost.InputState.ButtonDown(button);
 		public static bool GetMouseButtonUp(int button) => EngineHost.InputState.ButtonUp(button);
-		public static bool GetKey(KeyCode key) => EngineHost.InputState.Key(key);
 		public static bool GetKeyDown(KeyCode key) => EngineHost.InputState.KeyDown(key);
 
 		/// <summary>"Mouse ScrollWheel" is the frame's scroll times 0.1 (0.1 a notch); "Mouse X"/"Mouse Y" the frame's mouse move in pixels times 0.1.</summary>

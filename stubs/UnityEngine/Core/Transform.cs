@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		[NoClone] internal Transform _parent;
@@ -80,7 +78,7 @@ namespace UnityEngine
 
 		// ---- local values ----
 		public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-		public Quaternion localRotation { get => _localRotation; set { _localRotation = value; _eulerHint = null; } }
+		public Quaternion localRotation { set { _localRotation = value; _eulerHint = null; } }
 		public Vector3 localScale { get => _localScale; set => _localScale = value; }
 		public Vector3 localEulerAngles
 		{
@@ -111,25 +109,6 @@ namespace UnityEngine
 			var s = lossyScale; var v = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
-		public void Translate(Vector3 t, Space space) => position += space == Space.Self ? TransformDirection(t) : t;
-		public void Rotate(Vector3 euler, Space space)
-		{
-			var q = Quaternion.Euler(euler);
-			if (space == Space.Self) localRotation = _localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(Vector3 axis, float angle, Space space)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			if (space == Space.Self) localRotation = _localRotation * q; else rotation = q * rotation;
-		}
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			var d = worldPosition - position;
-			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
-		}
 	}
 
 	public sealed class RectTransform : Transform
@@ -146,17 +125,9 @@ namespace UnityEngine
 			set => _localPosition = new Vector3(value.x, value.y, _localPosition.z);
 		}
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-		public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
-		public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
-		public Vector2 pivot { get => _pivot; set => _pivot = value; }
-		public Vector2 offsetMin
-		{
-			get => anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
-		}
-		public Vector2 offsetMax
-		{
-			get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
-		}
+		public Vector2 anchorMin { set => _anchorMin = value; }
+		public Vector2 anchorMax { set => _anchorMax = value; }
+		public Vector2 pivot { set => _pivot = value; }
 
 		Vector2 ParentSize()
 		{
@@ -186,13 +157,6 @@ namespace UnityEngine
 			if (_gameObject == null || _gameObject.GetComponent(typeof(Canvas)) == null) return false;
 			for (var t = _parent; t != null; t = t._parent) if (t._gameObject.GetComponent(typeof(Canvas)) != null) return false;
 			return true;
-		}
-
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
 		}
 	}
 }
