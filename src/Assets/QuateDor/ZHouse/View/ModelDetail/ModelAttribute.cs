@@ -233,26 +233,9 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                     return;
                 }
                 _tagLoaded = true;
-                SetTag(_color, TagId.Color, list);
-                SetTag(_style, TagId.Style, list);
+                _color.SetGroup(list, TagId.Color, _data.modelRefTagDTOList);
+                _style.SetGroup(list, TagId.Style, _data.modelRefTagDTOList);
             });
-        }
-
-        /// <summary>
-        /// A category without the tag group greys the row out; otherwise the stored options of the
-        /// group are preselected.
-        /// </summary>
-        private void SetTag(TagItem item, string tagId, List<TagList> list)
-        {
-            TagList group = list == null ? null : list.Find(o => o != null && o.tagInfoId == tagId);
-            if (group == null)
-            {
-                item.Disable();
-                return;
-            }
-            item.Enable();
-            TagList selected = _data.modelRefTagDTOList == null ? null : _data.modelRefTagDTOList.Find(o => o != null && o.tagInfoId == tagId);
-            item.SetData(group, selected);
         }
 
         private void OnSelectAtt(ModelAttributeType type, ModelAttType att)

@@ -56,6 +56,22 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 			OnSelect();
 		}
 
+		/// <summary>
+		/// A category without the tag group greys the row out; otherwise the chosen options of the
+		/// group are preselected.
+		/// </summary>
+		public void SetGroup(List<TagList> groups, string tagId, List<TagList> chosen)
+		{
+			TagList group = groups == null ? null : groups.Find(o => o != null && o.tagInfoId == tagId);
+			if (group == null)
+			{
+				Disable();
+				return;
+			}
+			Enable();
+			SetData(group, chosen == null ? null : chosen.Find(o => o != null && o.tagInfoId == tagId));
+		}
+
 		private int IsSelect(string id, TagList selectList)
 		{
 			if (selectList?.modelRefTagDTOList != null)
