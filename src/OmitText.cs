@@ -21,7 +21,7 @@ public class OmitText : BehaviourBase
     {
         if (_text.text.Length > CampCount)
         {
-            _text.text = _text.text.Remove(5) + OmitString;
+            _text.text = _text.text.Remove(CampCount) + OmitString;
         }
     }
 

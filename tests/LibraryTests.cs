@@ -143,6 +143,15 @@ namespace ZHouse.Tests
                 Assert.Equal("DSH", app.Store.Blocks.Single(b => b.code == 100007).status);
                 Assert.True(Part(item, "Audit").activeSelf);
                 Assert.False(Part(item, "Status").activeSelf);
+
+                // With the service gone the tip is the same, but the item is not shown as in review.
+                app.Service.Stop();
+                var next = Item(app, "装饰挂画02(100008)");
+                app.Click(Part(next, "Status/Click"));
+                app.Click(Part(next, "Button/Add"));
+                Assert.Equal("正在审核中", app.Tip);
+                Assert.False(Part(next, "Audit").activeSelf);
+                Assert.True(Part(next, "Status").activeSelf);
             }
         }
 
@@ -191,6 +200,18 @@ namespace ZHouse.Tests
                 Assert.Equal("XJ", app.Store.Tilings.Single(t => t.code == 200001).status);
                 Assert.Equal("下架", Status(floor));
                 Assert.True(Part(floor, "BtnDelete").activeSelf);
+
+                // With the service gone both requests fail and the items keep their status.
+                app.Service.Stop();
+                app.Click(Part(floor, "Status/Click"));
+                app.Click(Part(floor, "Button/Add"));
+                Assert.Equal("上架失败", app.Tip);
+                Assert.Equal("下架", Status(floor));
+                var wall = Item(app, "米色墙纸");
+                app.Click(Part(wall, "Status/Click"));
+                app.Click(Part(wall, "Button/Remove"));
+                Assert.Equal("下架失败", app.Tip);
+                Assert.Equal("上架", Status(wall));
             }
         }
 

@@ -23,6 +23,8 @@ namespace ZHouse.Tests
             app.Click(Form + "SelectBar/Viewport/Content/" + dictNum);
         }
 
+        static float ModelY() => ModelDetailControl.Model.Preview.ModelInfo.Model.transform.localPosition.y;
+
         [Fact]
         public void NewModelIsUploadedConvertedAndListed()
         {
@@ -50,9 +52,12 @@ namespace ZHouse.Tests
                 app.Click(app.MenuEntry(Form + "Menu", 1, "0"));
                 app.Click(app.MenuEntry(Form + "Menu", 2, "1"));
                 Assert.Equal("家具/沙发/单人沙发", app.TextOf(Form + "Category/Input/Text"));
+                app.Click("ShowHouse");
                 Select(app, "Shape", "1");
                 Select(app, "DistanceType", "1");
                 app.Type(Form + "Distance/Input", "300");
+                // Hung from the ceiling of the room at 2.8: 2.8 - 1 (the model) - 0.3 (300 mm).
+                Assert.Equal(1.5f, ModelY(), 3);
                 app.Click(Form + "Material/Input");
                 app.Click(app.MenuEntry(Form + "Menu", 0, "0"));
                 app.Click(app.MenuEntry(Form + "Menu", 1, "1"));
@@ -121,6 +126,10 @@ namespace ZHouse.Tests
                 Assert.Equal(12, ModelDetailControl.Model.Preview.ModelInfo.TrisCount);
                 Assert.True(app.Find("Thumbnail/AdjustBtn").GetComponent<Button>().interactable);
 
+                app.Click("ShowHouse");
+                // The stored 200 mm stays when the type changes to standing on the floor.
+                Select(app, "DistanceType", "0");
+                Assert.Equal(0.2f, ModelY(), 3);
                 var count = app.Store.Blocks.Count;
                 app.Type(Form + "Name/Input", "北欧沙发二代");
                 app.Click("Thumbnail/AdjustBtn");

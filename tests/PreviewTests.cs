@@ -69,10 +69,11 @@ namespace ZHouse.Tests
                 var start = TargetOf(ctrl);
                 float Distance() => Vector3.Distance(cam.position, TargetOf(ctrl));
 
-                // A left drag to the right turns the camera about the target (about 250 degrees a screen width).
+                // A left drag to the right turns the camera about the target (250 degrees a screen width);
+                // the easing after release goes on until the yaw is there.
                 DragOnRender(0, 192, 0);
                 Frames(60);
-                Assert.InRange(Mathf.DeltaAngle(yaw, cam.eulerAngles.y), 8f, 25f);
+                Assert.InRange(Mathf.DeltaAngle(yaw, cam.eulerAngles.y), 24f, 25.5f);
                 Assert.Equal(start, TargetOf(ctrl));
 
                 // One notch of the wheel towards the screen brings the camera nearer, one away takes it back.
@@ -85,7 +86,7 @@ namespace ZHouse.Tests
                 Frames(90);
                 Assert.InRange(Distance(), far - 0.2f, far + 0.2f);
 
-                // A right drag moves the target across the floor; a double click puts it back where it started.
+                // A right drag moves the target across the floor; a double click puts it back where the model placed it.
                 DragOnRender(1, 300, 0);
                 Frames(30);
                 Assert.NotEqual(start.x, TargetOf(ctrl).x, 2);
@@ -95,8 +96,18 @@ namespace ZHouse.Tests
                 Press(0, true);
                 Press(0, false);
                 Frames(60);
-                Assert.Equal((start.x, start.z), (TargetOf(ctrl).x, TargetOf(ctrl).z));
+                Assert.Equal(start, TargetOf(ctrl));
                 Assert.InRange(Distance(), far - 0.2f, far + 0.2f);
+
+                // A notch just before the pointer leaves the image zooms one notch and then stops.
+                InputState.ScrollDelta = 1;
+                Loop.RunFrame();
+                Ui.Hover(Render, false);
+                Frames(90);
+                var left = Distance();
+                Assert.InRange(far - left, 0.8f, 1.2f);
+                Frames(60);
+                Assert.Equal(left, Distance(), 3);
 
                 // The house and box toggles show and hide the room and the size box.
                 var house = app.Find("ModelPreview(Clone)/Model").transform.parent.Find("Scene").gameObject;
@@ -150,9 +161,10 @@ namespace ZHouse.Tests
                 Assert.False(player.isPlaying);
                 Assert.Equal("00:00/00:10", app.TextOf("VideoTexture/Time"));
                 Assert.Equal(0, slider.value);
+                Assert.NotNull(app.Find("VideoTexture/PlayBtn"));
+                Assert.Null(app.Find("VideoTexture/PauseBtn"));
 
                 // Played to the end, the view turns back to its play button.
-                app.Click("PauseBtn");
                 app.Click("PlayBtn");
                 app.Wait(11);
                 Assert.False(player.isPlaying);

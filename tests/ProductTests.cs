@@ -55,7 +55,11 @@ namespace ZHouse.Tests
             using (var app = new App())
             {
                 OpenModels(app);
-                Assert.NotNull(ProductButton(app, "实木餐桌", "BtnEditProduct"));
+                // A stored product lists every city, picked or not.
+                app.Click(ProductButton(app, "实木餐桌", "BtnEditProduct"));
+                Assert.True(IsOn(app, "Area/Content/ALL"));
+                Assert.False(IsOn(app, "Area/Content/110100"));
+                app.Click("BtnBack");
                 Assert.Null(ProductButton(app, "北欧布艺沙发", "BtnEditProduct"));
                 app.Click(ProductButton(app, "北欧布艺沙发", "BtnAddProduct"));
 
@@ -143,6 +147,7 @@ namespace ZHouse.Tests
                 app.Login();
                 app.Click(ProductButton(app, "灰色瓷砖(200003)", "BtnAddProduct"));
                 Assert.Equal("600*600", Value(app, "尺寸"));
+                Assert.Equal("贴图/地面/瓷砖", Value(app, "分类"));
                 var area = app.Find("ProductView/Content/Public").GetComponent<CanvasGroup>();
                 Assert.False(area.interactable);
                 Assert.True(IsOn(app, "Area/Content/ALL"));

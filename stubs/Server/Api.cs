@@ -11,7 +11,6 @@ namespace ZHouse.Server;
 
 public sealed partial class Store
 {
-    const string ClassifyAttrId = "f260cad68d3d442397839627aff8f8d5", SizeAttrId = "bbe7c1cb91b44313a28b6976f6602a91";
     const string BlockEntity = "1", TilingEntity = "2";
 
     Dictionary<string, Func<Call, Reply>> _routes;
@@ -123,15 +122,6 @@ public sealed partial class Store
         foreach (var n in nodes)
             if ((n.code == code ? n : FindCategory(n.childrenModelCategoryDTOList, code)) is { } hit) return hit;
         return null;
-    }
-
-    /// <summary>"A/B/C" from the names of the item's three category levels, or "".</summary>
-    string CategoryPath(string type, Item item)
-    {
-        var first = _categories[type].Find(x => x.code == item.firstCategoryCode);
-        var second = first?.childrenModelCategoryDTOList.Find(x => x.code == item.secondCategoryCode);
-        var third = second?.childrenModelCategoryDTOList.Find(x => x.code == item.thirdCategoryCode);
-        return third == null ? "" : first.name + "/" + second.name + "/" + third.name;
     }
 
     // ---- blocks and tilings ----
@@ -254,13 +244,10 @@ public sealed partial class Store
 
     // ---- products ----
 
-    /// <summary>A new product for the item: the attribute template (category path, size filled in) and every city.</summary>
+    /// <summary>A new product for the item: the attribute template (values empty; the client fills them in) and every city.</summary>
     Reply ProductTemplate(Item item, string entityType)
     {
         if (item == null) return Reply.Fail("记录不存在");
-        var size = item is Block b ? $"{b.threeDimensionX}*{b.threeDimensionY}*{b.threeDimensionZ}"
-            : item is Tiling t ? $"{t.tilingSizeX}*{t.tilingSizeY}" : "";
-        var path = CategoryPath(entityType == BlockEntity ? "1" : "2", item);
         return Reply.Ok(new Product
         {
             name = item.name, entityType = entityType, entityId = item.id, modelCategoryId = item.categoryId,
@@ -268,7 +255,6 @@ public sealed partial class Store
             modelProductAttributeList = _attributes.Select(a => new ProductAttribute
             {
                 attributeId = a.attributeId, attributeName = a.attributeName, isDisplay = a.isDisplay, isFixed = a.isFixed, Optional = a.Optional,
-                attributeValue = a.attributeId == ClassifyAttrId ? path : a.attributeId == SizeAttrId ? size : "",
             }).ToList(),
             modelProductOpenAreaList = _cities.Select(x => new City { cityId = x.cityId, cityName = x.cityName }).ToList(),
         });

@@ -35,8 +35,8 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
         {
             _startPos = _target.position;
             _myCamera = GetComponent<Camera>();
-            // Double-click moves the target back to where it was at Awake. The handler is removed
-            // in OnDestroy.
+            // Double-click moves the target back to where the loaded model placed it (taken in
+            // SetDistance). The handler is removed in OnDestroy.
             InputManager.Inst.DoubleClick += ResetPosition;
             CameraInitialize();
         }
@@ -100,6 +100,7 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
             if (MinDistance > MaxDistance)
                 MaxDistance *= 2;
             _distance = Mathf.Clamp(_distance, MinDistance, MaxDistance);
+            _startPos = _target.position;
         }
         //true to the most far, false to the most close
         public void CameraFar(bool isFar)
@@ -156,8 +157,8 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
 
             if (_once)
             {
-                // Stops easing once either yaw or pitch is within 0.01 of its target.
-                if (Mathf.Abs(_x1 - _x) < 0.01f || Mathf.Abs(_y1 - _y) < 0.01f)
+                // Stops easing once both yaw and pitch are within 0.01 of their targets.
+                if (Mathf.Abs(_x1 - _x) < 0.01f && Mathf.Abs(_y1 - _y) < 0.01f)
                     _once = false;
                 Camerarotate();
             }
@@ -182,8 +183,8 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
             }
 
             // New scroll input is read only while dragging or while the pointer is over the drag
-            // image. Otherwise the value stays as it is and keeps applying zoom each frame.
-            _scrollDelta = Mathf.Lerp(_scrollDelta, (_isCanDrag || _isMouseOnTarget) ? Input.GetAxis("Mouse ScrollWheel") * 10 : _scrollDelta, Time.deltaTime * 5);
+            // image. Otherwise the value eases towards 0.
+            _scrollDelta = Mathf.Lerp(_scrollDelta, (_isCanDrag || _isMouseOnTarget) ? Input.GetAxis("Mouse ScrollWheel") * 10 : 0, Time.deltaTime * 5);
             var scroll = _scrollDelta;
             if (scroll > 0 && _distance > MinDistance)
             {

@@ -285,13 +285,13 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
             BlockServer.Publish(ItemData.code, IsBlock, success =>
             {
                 Singleton<ViewManager>.Inst.CloseView<LoadingView>();
-                // In the public list a publish goes to review, so the item is shown as pending
-                // whatever the callback result; elsewhere the status becomes SJ even when success
-                // is false.
+                // In the public list a publish goes to review, so a published item is shown as
+                // pending; elsewhere its status becomes SJ.
                 if (ControlBase<BlockListControl, BlockListModel>.Model.IsPublic)
                     //审核状态
                 {
                     Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("正在审核中");
+                    if (!success) return;
                     ItemData.status = Dsh;
                     Upper.Value = false;
                     SetStatus(ItemData);
@@ -299,6 +299,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 else
                 {
                     Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(success ? "上架成功" : "上架失败");
+                    if (!success) return;
                     ItemData.status = Sj;
                     Upper.Value = true;
                 }
@@ -313,7 +314,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
             {
                 Singleton<ViewManager>.Inst.CloseView<LoadingView>();
                 Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(success ? "下架成功" : "下架失败");
-                // The status is set to XJ and Upper is cleared even when the request fails.
+                if (!success) return;
                 ItemData.status = "XJ";
                 Upper.Value = false;
             });

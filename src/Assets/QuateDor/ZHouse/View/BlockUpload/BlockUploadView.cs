@@ -55,8 +55,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
 
         private float _curTime; // 计时
         /// <summary>
-        /// Minimum elapsed seconds before the bar creeps; _curSliderTime is never reset after
-        /// passing it, so the bar then steps every frame.
+        /// Seconds between two steps of the bar; _curSliderTime is reset at each step.
         /// </summary>
         private float _speedTime = 0.02f; // 进度条走动时间
         /// <summary>
@@ -200,6 +199,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             // 更新进度条
             if (_curSliderTime >= _speedTime && _stateSlider.value < (_stateIndex + 1) * 25 - 1)
             {
+                _curSliderTime = 0;
                 SetSliderValue(_stateSlider.value + 0.5f, null);
             }
         }

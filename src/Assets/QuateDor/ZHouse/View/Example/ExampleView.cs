@@ -56,6 +56,7 @@ namespace Assets.QuateDor.ZHouse.View.Example
                     break;
                 case "StopBtn":
                     _videoPlayer.Stop();
+                    SetPlayState(false);
                     break;
             }
         }

@@ -172,11 +172,11 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
         }
 
         /// <summary>
-        /// The typed value is ignored; the stored _distanceType and _distance are re-applied
-        /// instead.
+        /// Applies the typed distance with the stored _distanceType.
         /// </summary>
         private void OnEditDistance(string value)
         {
+            int.TryParse(value, out _distance);
             _preview.SetDistance(_distanceType, _distance);
         }
 
@@ -319,6 +319,8 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                 return;
             }
             _modelAttribute = new ModelAttribute(_modelAtt.gameObject, data);
+            _distanceType = data.distanceType;
+            _distance = data.distance;
             _preview.SetDistance(data.distanceType, data.distance);
             // With no icon, the existing model is not loaded either.
             if (string.IsNullOrEmpty(data.icon))

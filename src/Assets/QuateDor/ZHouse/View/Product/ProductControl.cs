@@ -69,10 +69,9 @@ namespace Assets.QuateDor.ZHouse.View.Product
                     if (tilingData != null)
                     {
                         attr.attributeValue = tilingData.tilingSizeX + "*" + tilingData.tilingSizeY;
-                        // This return ends the whole method, not just this branch, so attributes
-                        // after the size attribute get no defaults for tiles. For example, a 600
-                        // by 300 tile gives "600*300".
-                        return;
+                        // A 600 by 300 tile gives "600*300"; the loop goes on with the next
+                        // attribute.
+                        continue;
                     }
 
                     BlockBaseData blockData = Model.BaseData as BlockBaseData;
