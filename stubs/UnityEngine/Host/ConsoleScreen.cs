@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using UnityEngine;
 
 namespace EngineHost
 {
@@ -14,9 +15,9 @@ namespace EngineHost
         // otherwise Console.In (as it is at the time of reading).
         public static TextReader Input { get { return _input ?? Console.In; } set { _input = value; } }
 
-        // Commands: show | click NAME|PATH | type NAME|PATH TEXT | key enter | wait SECONDS | quit.
-        // A NAME|PATH with spaces is given in double quotes for type. Blank lines and lines starting with
-        // '#' are skipped. Ends at quit, at the end of input, or when the program quits.
+        // Commands: show | click NAME|PATH | type NAME|PATH TEXT | key enter | wait SECONDS | hover NAME|PATH |
+        // unhover NAME|PATH | drag NAME|PATH DX DY | scroll N | quit. A NAME|PATH with spaces is given in
+        // double quotes for type and drag. Blank lines and lines starting with '#' are skipped. Ends at quit, at the end of input, or when the program quits.
         public static void Run(TextReader input, TextWriter output)
         {
             var previous = _input;
@@ -77,9 +78,44 @@ namespace EngineHost
                         throw new ArgumentException("wait takes a number of seconds");
                     Loop.RunFor(seconds);
                     break;
+                case "hover":
+                case "unhover":
+                    Ui.Hover(rest, cmd == "hover");
+                    break;
+                case "drag":
+                    string by;
+                    SplitTarget(rest, out target, out by);
+                    string[] d = by.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    float dx = 0, dy = 0;
+                    if (d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
+                        || !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
+                        throw new ArgumentException("drag NAME|PATH DX DY");
+                    Drag(target, dx, dy);
+                    break;
+                case "scroll":
+                    int steps;
+                    if (!int.TryParse(rest, NumberStyles.Integer, CultureInfo.InvariantCulture, out steps))
+                        throw new ArgumentException("scroll takes a number of wheel steps");
+                    InputState.ScrollDelta = steps;
+                    break;
                 default:
-                    throw new ArgumentException("unknown command '" + cmd + "' (show, click, type, key, wait, quit)");
+                    throw new ArgumentException("unknown command '" + cmd + "' (show, click, type, key, wait, hover, unhover, drag, scroll, quit)");
             }
+        }
+
+        // The drag events on the object with the whole delta, then the left button held while the pointer
+        // moves by it over 15 frames, as a hand would, and let go.
+        private static void Drag(string target, float dx, float dy)
+        {
+            Ui.Drag(target, new Vector2(dx, dy));
+            InputState.SetMouseButton(0, true);
+            for (int i = 0; i < 15; i++)
+            {
+                var p = InputState.MousePosition;
+                InputState.MousePosition = new Vector3(p.x + dx / 15, p.y + dy / 15, 0);
+                Loop.RunFrame();
+            }
+            InputState.SetMouseButton(0, false);
         }
 
         // `"Scroll View/Input" some text` or `Name some text`; the text is the rest of the line.
@@ -99,7 +135,7 @@ namespace EngineHost
                 text = sp < 0 ? "" : rest.Substring(sp + 1);
             }
             if (text.StartsWith(" ", StringComparison.Ordinal)) text = text.Substring(1);
-            if (target.Length == 0) throw new ArgumentException("type NAME|PATH TEXT");
+            if (target.Length == 0) throw new ArgumentException("no object named");
         }
 
         private static string Message(Exception e)
