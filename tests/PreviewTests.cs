@@ -27,18 +27,11 @@ namespace ZHouse.Tests
             Loop.RunFrame();
         }
 
-        /// <summary>Holds a button on the render image, drags it by dx, dy over a few frames, and lets go.</summary>
+        /// <summary>Drags the render image by dx, dy with a button, over a few frames, and lets go.</summary>
         static void DragOnRender(int button, float dx, float dy)
         {
-            Press(button, true);
-            Ui.Drag(Render, new Vector2(dx, dy));
-            for (int i = 0; i < 15; i++)
-            {
-                var p = InputState.MousePosition;
-                InputState.MousePosition = new Vector3(p.x + dx / 15, p.y + dy / 15, 0);
-                Loop.RunFrame();
-            }
-            Press(button, false);
+            Ui.DragPointer(Render, new Vector2(dx, dy), button);
+            Loop.RunFrame();
         }
 
         static Vector3 TargetOf(Camera3DCtrl ctrl)

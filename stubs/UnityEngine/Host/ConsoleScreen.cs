@@ -90,7 +90,7 @@ namespace EngineHost
                     if (d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dx)
                         || !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out dy))
                         throw new ArgumentException("drag NAME|PATH DX DY");
-                    Drag(target, dx, dy);
+                    Ui.DragPointer(target, new Vector2(dx, dy));
                     break;
                 case "scroll":
                     int steps;
@@ -101,21 +101,6 @@ namespace EngineHost
                 default:
                     throw new ArgumentException("unknown command '" + cmd + "' (show, click, type, key, wait, hover, unhover, drag, scroll, quit)");
             }
-        }
-
-        // The drag events on the object with the whole delta, then the left button held while the pointer
-        // moves by it over 15 frames, as a hand would, and let go.
-        private static void Drag(string target, float dx, float dy)
-        {
-            Ui.Drag(target, new Vector2(dx, dy));
-            InputState.SetMouseButton(0, true);
-            for (int i = 0; i < 15; i++)
-            {
-                var p = InputState.MousePosition;
-                InputState.MousePosition = new Vector3(p.x + dx / 15, p.y + dy / 15, 0);
-                Loop.RunFrame();
-            }
-            InputState.SetMouseButton(0, false);
         }
 
         // `"Scroll View/Input" some text` or `Name some text`; the text is the rest of the line.

@@ -73,6 +73,21 @@ namespace EngineHost
             ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
         }
 
+        // The drag events on the object with the whole delta, then the button held while the pointer moves
+        // by it over 15 frames, as a hand would, and let go (released in the next frame).
+        public static void DragPointer(string nameOrPath, Vector2 delta, int button = 0)
+        {
+            Drag(nameOrPath, delta);
+            InputState.SetMouseButton(button, true);
+            for (int i = 0; i < 15; i++)
+            {
+                var p = InputState.MousePosition;
+                InputState.MousePosition = new Vector3(p.x + delta.x / 15, p.y + delta.y / 15, 0);
+                Loop.RunFrame();
+            }
+            InputState.SetMouseButton(button, false);
+        }
+
         // One line per active object that shows something; an object with nothing of its own prints its
         // name only when a descendant prints, and a chain of such names is joined with '/'.
         //   Text "..."   InputField Name = "..." (placeholder "...")   [Button Name]   [x] Toggle Name
