@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Assets.QuateDor.ZHouse.View.AdjustTexture;
+using Assets.QuateDor.ZHouse.View.BlockList;
 using Assets.QuateDor.ZHouse.View.BlockUpload;
 using Assets.QuateDor.ZHouse.View.Compress;
 using Assets.QuateDor.ZHouse.View.ModelDetail;
@@ -109,6 +110,23 @@ namespace ZHouse.Tests
             }
         }
     
+        [Fact]
+        public void AModelWhoseSecondLevelCategoryHasNoChildListOpensWithNoCategoryPath()
+        {
+            if (Fresh.Enter()) return;
+            using (var app = new App())
+            {
+                app.Login();
+                app.Click("TglGroup/Model");
+                // The service may send a second level (here the sofas of the first model) with no child list at all.
+                BlockListControl.Model.CatalogList[0].childrenModelCategoryDTOList[0].childrenModelCategoryDTOList = null;
+                app.Click(app.Tile("北欧布艺沙发").transform.Find("BtnEdit").gameObject);
+                Assert.NotNull(app.View<ModelDetailView>());
+                Assert.Equal("北欧布艺沙发", app.Find(Form + "Name/Input").GetComponent<InputField>().text);
+                Assert.Equal("请选择类目", app.TextOf(Form + "Category/Input/Text"));
+            }
+        }
+
         [Fact]
         public void EditedModelIsSavedWithItsNewNameAndThumbnail()
         {

@@ -8,7 +8,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private RectTransform m_Content;
 
-        public RectTransform content { set { m_Content = value; } }
+        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
     }
 
     public class CanvasScaler : UIBehaviour

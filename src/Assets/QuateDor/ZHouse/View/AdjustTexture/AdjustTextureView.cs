@@ -48,6 +48,10 @@ namespace Assets.QuateDor.ZHouse.View.AdjustTexture
             }
 
             _thumbObj = null;
+            if (_renderTexture != null)
+            {
+                Object.Destroy(_renderTexture);
+            }
         }
 
         protected override void OnClick(GameObject go)

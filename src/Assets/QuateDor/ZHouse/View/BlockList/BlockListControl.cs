@@ -85,8 +85,11 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 foreach (var secondCategoryData in firstCategoryData.childrenModelCategoryDTOList)
                 {
                     if (secondCategoryData.code != secondCode) continue;
-                    // Unlike the first level, the third-level list is not null-checked, so a
-                    // second level with a null child list throws here.
+                    // As at the first level, a match without children ends the search.
+                    if (secondCategoryData.childrenModelCategoryDTOList == null)
+                    {
+                        return string.Empty;
+                    }
                     foreach (var thirdCategoryData in secondCategoryData.childrenModelCategoryDTOList)
                     {
                         if (thirdCategoryData.code == thirdCode)
@@ -118,6 +121,10 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 {
                     if (secondCategoryData.code != data.secondCategoryCode)
                         continue;
+                    if (secondCategoryData.childrenModelCategoryDTOList == null)
+                    {
+                        return string.Empty;
+                    }
                     foreach (var thirdCategoryData in secondCategoryData.childrenModelCategoryDTOList)
                     {
                         if (thirdCategoryData.code == data.thirdCategoryCode)

@@ -53,7 +53,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
             foreach (var catalog in _catalog.childrenModelCategoryDTOList)
             {
                 //没有第三层不创建
-                if (catalog.childrenModelCategoryDTOList.Count == 0)
+                if (catalog.childrenModelCategoryDTOList == null || catalog.childrenModelCategoryDTOList.Count == 0)
                     continue;
                 var obj = UnityEngine.Object.Instantiate(liObj);
                 obj.SetParent(_content, false);

@@ -124,6 +124,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
         // 改变任务状态
         private void ChangeTaskStatus(int index, TaskStatus status)
         {
+            SetStatus(index, status);
             // 设置进度条
             SetUpStates(index, status);
         }

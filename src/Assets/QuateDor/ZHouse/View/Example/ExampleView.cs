@@ -94,7 +94,7 @@ namespace Assets.QuateDor.ZHouse.View.Example
         private string GetTimeStr(VideoPlayer player)
         {
             var curStr = GetTimeText(player.time);
-            var totalTime = (float)player.frameCount/player.frameRate;
+            var totalTime = player.frameRate > 0 ? (float)player.frameCount/player.frameRate : 0;
             var totalStr = GetTimeText(totalTime);
             return curStr + "/" + totalStr;
         }
@@ -121,7 +121,7 @@ namespace Assets.QuateDor.ZHouse.View.Example
         {
             var cur = player.time;
             var total = (float)player.frameCount/player.frameRate;
-            _videoSlider.value = (float)cur/total;
+            _videoSlider.value = total > 0 ? (float)cur/total : 0;
             if ( _videoPlayer.isPlaying == false && Mathf.Abs(_videoSlider.value - 1) < 0.01f)
             {
                 SetPlayState(false);

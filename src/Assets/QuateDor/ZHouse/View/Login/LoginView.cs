@@ -160,6 +160,8 @@ namespace Assets.QuateDor.ZHouse.View.Login
         private void ShowEntList()
 		{
 			_entUserObj.SetActive(true);
+			// A list shown by an earlier login goes, so the companies are listed once.
+			if (_scroll.content != null && _scroll.content.gameObject != _entContent) GameObject.Destroy(_scroll.content.gameObject);
 
 			GameObject content = GameObject.Instantiate(_entContent);
 			_entContent.SetActive(false);
@@ -236,7 +238,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 
 
 			if (_entContent == null) return;
-			Toggle[] items = _entContent.GetComponentsInChildren<Toggle>();
+			Toggle[] items = _entContent.transform.parent.GetComponentsInChildren<Toggle>();
 
 			foreach (Toggle t in items)
 			{

@@ -109,13 +109,15 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
         }
 
         /// <summary>
-        /// Works on a copy so the scaling below does not alter the texture shown in the view. Order
-        /// is uuid, then the large image(s), then the 120 px icon, then the tile save; the first
-        /// failure reports a message and stops the chain.
+        /// Works on a copy so the scaling below does not alter the texture shown in the view; the
+        /// copy is destroyed when the chain ends. Order is uuid, then the large image(s), then the
+        /// 120 px icon, then the tile save; the first failure reports a message and stops the chain.
         /// </summary>
         public void AddOrUpdateTiling(Texture2D texture, TilingBaseData data, Action<string, TilingBaseData> complete,bool isUpdate)
         {
             texture = CloneTexture(texture);
+            var finish = complete;
+            complete = (message, result) => { UnityEngine.Object.Destroy(texture); finish?.Invoke(message, result); };
             var category = data.GetCategory();
             UploadServer.RequestUUid((uuid =>
             {

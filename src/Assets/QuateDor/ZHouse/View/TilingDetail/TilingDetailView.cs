@@ -100,6 +100,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
         protected override void OnClose()
         {
             _attribute.Dispose();
+            Timers.Inst.Remove(UpdateRender);
         }
 
         #region 效果图

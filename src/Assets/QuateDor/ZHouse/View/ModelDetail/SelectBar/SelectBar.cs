@@ -56,6 +56,8 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail.SelectBar
                 // Each item starts switched off, so a row reused from an earlier list does not
                 // show as selected.
                 go.GetComponent<Toggle>().isOn = false;
+                // A reused row drops the listener of the earlier list, so one pick calls back once.
+                go.GetComponent<Toggle>().onValueChanged.RemoveAllListeners();
                 go.GetComponent<Toggle>().onValueChanged.AddListener((bool ison) =>
                 {
                     // Only switching on counts as a pick; switching off is ignored.

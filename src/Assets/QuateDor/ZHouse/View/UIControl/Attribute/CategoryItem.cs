@@ -57,11 +57,11 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
             {
                 var data = new MenuData { ChildList = new System.Collections.Generic.List<MenuData>(), Code = first.code, Name = first.name };
 
-                foreach (var second in first.childrenModelCategoryDTOList)
+                foreach (var second in first.childrenModelCategoryDTOList ?? new System.Collections.Generic.List<SecondCategoryData>())
                 {
                     var subData2 = new MenuData { ChildList = new System.Collections.Generic.List<MenuData>(), Code = second.code, Name = second.name };
 
-                    foreach (var third in second.childrenModelCategoryDTOList)
+                    foreach (var third in second.childrenModelCategoryDTOList ?? new System.Collections.Generic.List<ThirdCategoryData>())
                     {
                         var subData3 = new MenuData { Id = third.id, Code = third.code, Name = third.name };
 

@@ -34,13 +34,8 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 		{
 			_tagList = tagData;
 			_selectList.Clear();
-			// With no tags, _selectList stays empty and the scroll and label are left as they
-			// were.
-			if (tagData.modelRefTagDTOList == null)
-			{
-				return;
-			}
-			foreach (var data in tagData.modelRefTagDTOList)
+			// With no tags, _selectList stays empty and the scroll and label are cleared.
+			foreach (var data in tagData.modelRefTagDTOList ?? new List<TagData>())
 			{
 				SelectData select = new SelectData()
 				{
@@ -133,9 +128,8 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 			{
 				return null;
 			}
-			// t is the same object as _tagList, so its modelRefTagDTOList is replaced by the
-			// current selection.
-			TagList t = _tagList;
+			// t is a copy of _tagList, so the group's own modelRefTagDTOList keeps every tag.
+			TagList t = new TagList { tagInfoId = _tagList.tagInfoId, tagName = _tagList.tagName, tagCode = _tagList.tagCode, tagValue = _tagList.tagValue };
 			List<TagData> list = new List<TagData>();
 			foreach (SelectData data in _selectedList)
 			{
