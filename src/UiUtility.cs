@@ -40,7 +40,7 @@ public static class UiUtility
 
         for (int i = 0; i < results.Count; i++)
         {
-            if (results[i].gameObject.transform.parent.name != uiName &&
+            if (results[i].gameObject.transform.parent?.name != uiName &&
                 !results[i].gameObject.name.Contains(uiName))
             {
                 continue;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Assets.QuateDor.ZHouse.Common;
+using Assets.QuateDor.ZHouse.FileManage;
 using EngineHost;
 using QuateDor.ZHouse.Unity.Common;
 using UnityEngine;
@@ -46,6 +48,24 @@ namespace ZHouse.Tests
             for (int y = 0; y < 4; y++)
                 for (int x = 0; x < 4; x++)
                     Assert.Equal(colours[(y / 2) * 2 + x / 2], tex.GetPixel(x, y));
+        }
+
+        [Fact]
+        public void LocalSavesOfOneKindInOneSecondKeepAFileEach()
+        {
+            if (Fresh.Enter()) return;
+            var first = FileUtility.SaveLocalFile(FileEnum.Thumbnail, new byte[] { 1 });
+            var second = FileUtility.SaveLocalFile(FileEnum.Thumbnail, new byte[] { 2 });
+            try
+            {
+                Assert.NotEqual(first, second);
+                Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(first));
+            }
+            finally
+            {
+                File.Delete(first);
+                File.Delete(second);
+            }
         }
 
         [Fact]

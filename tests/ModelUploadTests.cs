@@ -166,6 +166,40 @@ namespace ZHouse.Tests
             }
         }
 
+        [Fact]
+        public void AModelLoadedInTheRoomTakesTheStoredDistanceAndItsOwnSizeLines()
+        {
+            if (Fresh.Enter()) return;
+            var dir = TestFiles.TempDir("zhouse-models-");
+            try
+            {
+                using (var app = new App())
+                {
+                    app.Login();
+                    app.Click("TglGroup/Model");
+                    app.Click("BtnNew");
+                    app.PickFile("UpBtn", App.DataFile("cube.fbx"));
+                    app.Click("MakeSureBtn");
+                    app.Click("ShowHouse");
+                    app.Click("ShowCube");
+                    Select(app, "DistanceType", "1");
+                    app.Type(Form + "Distance/Input", "300");
+
+                    // A flat grid 2 m across, loaded next, hangs 300 mm under the 2.8 m ceiling with its box.
+                    app.PickFile("UpBtn", Grid(dir, 20));
+                    app.Click("MakeSureBtn");
+                    Assert.Equal(2.5f, ModelY(), 3);
+                    Assert.Equal(2.5f, app.Find("ModelPreview(Clone)/Model/Cube").transform.localPosition.y, 3);
+                    Assert.Equal(new[] { "0", "2000", "2000" },
+                        app.Find("ModelPreview(Clone)/Line").GetComponentsInChildren<TextMesh>().Select(t => t.text));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         /// <summary>An ASCII FBX of a flat grid of n x n quads (2 n² faces), with a texture file when given.</summary>
         static string Grid(string folder, int n, string texture = null)
         {

@@ -21,6 +21,8 @@ namespace UnityEngine
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
         Material[] mats = new Material[0]; // replaced, never changed in place (Instantiate copies the reference)
 
+        public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } }
+
         public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = value == null ? new Material[0] : (Material[])value.Clone(); } }
 
         /// <summary>Reading makes this renderer's own copies ("name (Instance)") of materials it does not own yet.</summary>

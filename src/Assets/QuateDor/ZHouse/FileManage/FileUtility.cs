@@ -97,11 +97,10 @@ namespace Assets.QuateDor.ZHouse.FileManage
         public static string SaveLocalFile(FileEnum fileEnum, byte[] bytes)
         {
             var ext = GetFileExt(fileEnum);
-            // The timestamp has one-second resolution, and "M" and "d" are not zero-padded. Two
-            // saves in the same second overwrite each other, and different dates can produce the
-            // same name: 1 Nov and 11 Jan both give "111" after the year.
-            var path = UserPath + "/" + fileEnum.ToString().ToLower() + "/" + DateTime.Now.ToString("yyyyMdHHmmss") +
-                       ext;
+            // The zero-padded timestamp is followed by a unique part, so saves in the same second
+            // each get a file of their own.
+            var path = UserPath + "/" + fileEnum.ToString().ToLower() + "/" + DateTime.Now.ToString("yyyyMMddHHmmss") +
+                       "_" + Guid.NewGuid().ToString("N") + ext;
             WriteFile(path, bytes);
             return path;
         }

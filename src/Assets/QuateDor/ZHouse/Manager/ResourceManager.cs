@@ -120,6 +120,7 @@ namespace Assets.QuateDor.ZHouse.Manager
                 if (finish != null)
                     finish(www.texture);
             }
+            www.Dispose();
         }
     }
 }

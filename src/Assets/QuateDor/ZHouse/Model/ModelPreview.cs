@@ -218,9 +218,8 @@ namespace Assets.QuateDor.ZHouse.Model
             yield return www;
 
 
-            // On success the bundle is unloaded with false, so the instantiated copy keeps its
-            // assets. Every failure path, including a bundle with no "zbj" object, reports null to
-            // the caller.
+            // The bundle is unloaded with false, so the instantiated copy keeps its assets. Every
+            // failure path, including a bundle with no "zbj" object, reports null to the caller.
             if (string.IsNullOrEmpty(www.error) && www.assetBundle != null)
             {
                 var go = www.assetBundle.LoadAsset<GameObject>("zbj");
@@ -231,8 +230,10 @@ namespace Assets.QuateDor.ZHouse.Model
                 {
                     finish?.Invoke(Instantiate(go));
                     www.assetBundle.Unload(false);
+                    www.Dispose();
                     yield break;
                 }
+                www.assetBundle.Unload(false);
             }
 
             finish?.Invoke(null);
@@ -292,7 +293,8 @@ namespace Assets.QuateDor.ZHouse.Model
             // The circle scale is half the larger of width and depth, so a 2 x 1 footprint gives a
             // scale of 1.
             SetCircle();
-            SetModelPos();
+            // Places the box and the model at the stored distance and redraws the size lines.
+            SetDistance(_distanceType, _distance);
         }
 
         private void SetObjMaterial(GameObject obj)
@@ -551,7 +553,11 @@ namespace Assets.QuateDor.ZHouse.Model
         {
             // The lines are rebuilt from scratch each time. They are removed even when the box is
             // hidden or no model is loaded, and only redrawn when the box is visible.
-            if (_lineParent != null) Destroy(_lineParent);
+            if (_lineParent != null)
+            {
+                foreach (var line in _lineParent.GetComponentsInChildren<LineRenderer>()) Destroy(line.sharedMaterial);
+                Destroy(_lineParent);
+            }
             if (_modelInfo == null || _modelInfo.Model == null) return;
             if (!_cube.gameObject.activeSelf) return;
             _lineParent = new GameObject("Line");
@@ -654,7 +660,7 @@ namespace Assets.QuateDor.ZHouse.Model
             gObj.layer = LayerConfig.Preview;
             gObj.SetParent(_lineParent, false);
             var line = gObj.AddComponent<LineRenderer>();
-            // Each line makes its own material, which is not destroyed with the line.
+            // Each line makes its own material, which UpdateLine destroys with the line.
             line.material = new Material(Shader.Find("Sprites/Default"));
             line.startColor = line.endColor = Color.red;
             line.startWidth = line.endWidth = 0.02f;

@@ -107,6 +107,7 @@ namespace Assets.QuateDor.ZHouse.Server
             {
                 finish?.Invoke(null);
             }
+            www.Dispose();
         }
     }
 

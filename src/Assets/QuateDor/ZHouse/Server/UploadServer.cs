@@ -171,11 +171,13 @@ namespace Assets.QuateDor.ZHouse.Server
                 if (uploadResponse.msg == "ok")
                 {
                     finish?.Invoke(www.text);
+                    www.Dispose();
                     yield break;
                 }
             }
 
             finish?.Invoke(string.Empty);
+            www.Dispose();
         }
 
         /// <summary>
@@ -204,6 +206,7 @@ namespace Assets.QuateDor.ZHouse.Server
                 Debug.Log(www.error);
                finish?.Invoke(string.Empty);
             }
+            www.Dispose();
         }
     }
 }
