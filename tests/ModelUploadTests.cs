@@ -148,6 +148,11 @@ namespace ZHouse.Tests
                 // The stored 200 mm stays when the type changes to standing on the floor.
                 Select(app, "DistanceType", "0");
                 Assert.Equal(0.2f, ModelY(), 3);
+                // A file that does not load leaves the stored model the one shown and saved.
+                var bad = Path.Combine(app.PrefsDir, "bad.fbx");
+                File.WriteAllText(bad, "no model");
+                app.PickFile("UpBtn", bad);
+                Assert.Equal("加载fbx失败", app.Tip);
                 var count = app.Store.Blocks.Count;
                 app.Type(Form + "Name/Input", "北欧沙发二代");
                 app.Click("Thumbnail/AdjustBtn");
@@ -277,9 +282,12 @@ namespace ZHouse.Tests
                     app.Click("NexiStepBtn");
                     Assert.Equal("尚未设置缩略图", app.Tip);
 
-                    // 33 x 33 quads: 2178 faces, over the 2000 that an upload takes as it is.
-                    app.PickFile("UpBtn", Grid(dir, 33));
+                    // 33 x 33 quads: 2178 faces, over the 2000 that an upload takes as it is. A file refused
+                    // after it leaves it the one to upload.
+                    var grid = Grid(dir, 33);
+                    app.PickFile("UpBtn", grid);
                     app.Click("MakeSureBtn");
+                    app.PickFile("UpBtn", big);
                     app.Click("NexiStepBtn");
                     Assert.NotNull(app.View<CompressView>());
                     Assert.Null(app.MsgBox);
@@ -295,7 +303,9 @@ namespace ZHouse.Tests
                     app.Wait(20);
                     app.Click("BtnUpload");
                     Assert.NotNull(app.View<UploadFinishView>());
-                    Assert.True(app.Store.Blocks.Single(b => b.name == "网格").isPublic);
+                    var stored = app.Store.Blocks.Single(b => b.name == "网格");
+                    Assert.True(stored.isPublic);
+                    Assert.Equal(File.ReadAllBytes(grid), File.ReadAllBytes(Path.Combine(app.Store.DataDir, stored.pcModelUrl)));
                 }
             }
             finally

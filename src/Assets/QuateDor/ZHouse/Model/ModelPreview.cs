@@ -9,6 +9,7 @@ using Assets.QuateDor.ZHouse.View;
 using Assets.QuateDor.ZHouse.View.AdjustTexture;
 using Assets.QuateDor.ZHouse.View.Code;
 using Assets.QuateDor.ZHouse.View.Loading;
+using Assets.QuateDor.ZHouse.View.ModelDetail;
 using Assets.QuateDor.ZHouse.View.Tip;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -118,9 +119,9 @@ namespace Assets.QuateDor.ZHouse.Model
         public void LoadModel(string path)
         {
             // Any path that does not end in ".zbj" is treated as a local FBX file; ".zbj" paths
-            // are loaded as packages relative to the asset server.
-            IsFbx = !path.EndsWith(".zbj");
-            if (IsFbx)
+            // are loaded as packages relative to the asset server. IsFbx follows the model shown,
+            // so it is set once a load succeeds.
+            if (!path.EndsWith(".zbj"))
             {
                 LoadFbx(path);
             }
@@ -169,6 +170,9 @@ namespace Assets.QuateDor.ZHouse.Model
                     return;
                 }
 
+                IsFbx = true;
+                // The file uploaded is the one shown, not one that was refused after it.
+                ModelDetailControl.Model.CurModelData.Path = fbxPath;
                 _modelInfo = new ModelInfo(obj);
                 OnLoaded(obj);
                 ControlBase<AdjustTextureControl, AdjustTextureModel>.Inst.OpenView(this);
@@ -199,6 +203,7 @@ namespace Assets.QuateDor.ZHouse.Model
                     return;
                 }
 
+                IsFbx = false;
                 _modelInfo = new ModelInfo(obj, false);
                 OnLoaded(obj);
             });

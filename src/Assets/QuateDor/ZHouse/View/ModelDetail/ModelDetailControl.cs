@@ -170,9 +170,9 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             }
             if (!string.IsNullOrEmpty(path))
             {
-                // The path is stored so the next dialog opens in the same folder.
+                // The path is stored so the next dialog opens in the same folder; the model's own
+                // path is stored once the preview has loaded it.
                 PlayerPrefsData.SetOpenFilePath(path);
-                Model.CurModelData.Path = path;
                 onComplet?.Invoke(path);
             }
             else
