@@ -1,4 +1,7 @@
 using System.Linq;
+using System.Net.Http;
+using Assets.QuateDor.ZHouse.View.ModelDetail;
+using Assets.QuateDor.ZHouse.View.TilingDetail;
 using EngineHost;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -144,12 +147,12 @@ namespace ZHouse.Tests
                 Assert.True(Part(item, "Audit").activeSelf);
                 Assert.False(Part(item, "Status").activeSelf);
 
-                // With the service gone the tip is the same, but the item is not shown as in review.
+                // With the service gone the publish fails, and the item is not shown as in review.
                 app.Service.Stop();
                 var next = Item(app, "装饰挂画02(100008)");
                 app.Click(Part(next, "Status/Click"));
                 app.Click(Part(next, "Button/Add"));
-                Assert.Equal("正在审核中", app.Tip);
+                Assert.Equal("上架失败", app.Tip);
                 Assert.False(Part(next, "Audit").activeSelf);
                 Assert.True(Part(next, "Status").activeSelf);
             }
@@ -176,6 +179,28 @@ namespace ZHouse.Tests
                 Assert.Equal("删除成功", app.Tip);
                 Assert.Equal(new[] { "实木餐桌" }, Names(app));
                 Assert.DoesNotContain(app.Store.Blocks, b => b.code == 100001);
+            }
+        }
+
+        [Fact]
+        public void EditingAnItemDeletedElsewhereOpensNothing()
+        {
+            if (Fresh.Enter()) return;
+            using (var app = new App())
+            using (var http = new HttpClient())
+            {
+                app.Login();
+                // Another session of the company deletes the texture and the model while this list still shows them.
+                void DeleteElsewhere(string route, string id) => Assert.True(http.PostAsync(app.Service.BaseUrl + "/api/" + route,
+                    new StringContent("{\"id\":\"" + id + "\",\"companyId\":\"c1\"}")).Result.IsSuccessStatusCode);
+                DeleteElsewhere("DeleteTiling", "seedt1");
+                app.Click(Part(Item(app, "橡木地板"), "BtnEdit"));
+                Assert.Null(app.View<TilingDetailView>());
+
+                app.Click("TglGroup/Model");
+                DeleteElsewhere("DeleteBlock", "seedb1");
+                app.Click(Part(Item(app, "北欧布艺沙发"), "BtnEdit"));
+                Assert.Null(app.View<ModelDetailView>());
             }
         }
 

@@ -93,6 +93,8 @@ namespace ZHouse.Tests
 
                 app.Click("BtnUpload");
                 Assert.NotNull(app.View<UploadFinishView>());
+                // Enter on the finish screen saves nothing more.
+                app.Enter();
                 var block = app.Store.Blocks.Single(b => b.name == "测试方块");
                 Assert.Equal(("1", "11", "1102", "m1102"), (block.firstCategoryCode, block.secondCategoryCode, block.thirdCategoryCode, block.categoryId));
                 Assert.Equal((1, 1, 300, "MB002"), (block.attributeType, block.distanceType, block.distance, block.materialBallCode));

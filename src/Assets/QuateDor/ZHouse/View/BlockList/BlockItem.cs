@@ -286,11 +286,11 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
             {
                 Singleton<ViewManager>.Inst.CloseView<LoadingView>();
                 // In the public list a publish goes to review, so a published item is shown as
-                // pending; elsewhere its status becomes SJ.
+                // pending and a failed one says so; elsewhere its status becomes SJ.
                 if (ControlBase<BlockListControl, BlockListModel>.Model.IsPublic)
                     //审核状态
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("正在审核中");
+                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(success ? "正在审核中" : "上架失败");
                     if (!success) return;
                     ItemData.status = Dsh;
                     Upper.Value = false;

@@ -416,7 +416,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             Singleton<ViewManager>.Inst.CloseView<LoadingView>();
 
             // Updating closes this and the detail view and refreshes the list; a new model opens
-            // the finish view instead.
+            // the finish view instead, and is not saved again from here (Enter included).
             bool isUpdate = ModelDetailControl.Model.IsUpdate;
             if (isUpdate)
             {
@@ -428,6 +428,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             }
             else
             {
+                _btnUpload.interactable = false;
                 UploadFinishControl.Inst.OpenView(baseData);
 
             }

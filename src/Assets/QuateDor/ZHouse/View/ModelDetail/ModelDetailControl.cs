@@ -54,9 +54,9 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             BlockServer.GetDetailByCode(code, true, (data) =>
             {
                 Response<BlockBaseData> _data = JsonUtility.FromJson<Response<BlockBaseData>>(data);
-                // A reply that cannot be parsed drops the callback silently, and nothing is
-                // opened.
-                if (_data == null)
+                // A reply that cannot be parsed or holds no model (one deleted meanwhile) drops the
+                // callback silently, and nothing is opened.
+                if (_data == null || _data.data == null)
                 {
                     return;
                 }

@@ -46,10 +46,10 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
         {
             BlockServer.GetDetailByCode(code, false, (data =>
             {
-                // A response that does not parse leaves the view unopened, because the completion
-                // callback is never invoked.
+                // A response that does not parse or holds no tile (one deleted meanwhile) leaves the
+                // view unopened, because the completion callback is never invoked.
                 var result = JsonUtility.FromJson<Response<TilingBaseData>>(data);
-                if (result == null) return;
+                if (result == null || result.data == null) return;
                 complete?.Invoke(result.data);
             }));
         }

@@ -98,7 +98,8 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 
 		private void OnSelect()
 		{
-			var list = _scroll.GetSelectData();
+			// The field's own options, so chips the scroll hid for a shorter list add nothing.
+			var list = _selectList.FindAll(o => o.isSelected == 1);
 			_selectedList.Clear();
 			_selectedList.AddRange(list);
 			string str = string.Empty;
