@@ -115,6 +115,13 @@ namespace ZHouse.Tests
                 app.Click("ShowCube");
                 Assert.False(house.activeSelf);
                 Assert.Null(app.Find("ModelPreview(Clone)/Model/Cube"));
+
+                // A model loaded after a pan is aimed at from its centre again.
+                DragOnRender(1, 300, 0);
+                Frames(60);
+                app.PickFile("UpBtn", App.DataFile("cube.fbx"));
+                app.Click("MakeSureBtn");
+                Assert.Equal(start, TargetOf(ctrl));
             }
         }
 

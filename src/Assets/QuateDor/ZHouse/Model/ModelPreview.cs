@@ -293,7 +293,8 @@ namespace Assets.QuateDor.ZHouse.Model
             _cube.transform.localScale = _modelInfo.Size * 1.01f;
             _startY = _modelInfo.Size.y * 0.5f;
             _cube.SetLocalPosY(_startY);
-            _center.SetLocalPosY(_startY);
+            // The target goes back to the model's centre, whatever an earlier pan left.
+            _center.transform.localPosition = new Vector3(0, _startY, 0);
             SetModelCamera(_modelInfo.Size);
             // The circle scale is half the larger of width and depth, so a 2 x 1 footprint gives a
             // scale of 1.
