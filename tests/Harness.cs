@@ -167,7 +167,7 @@ namespace ZHouse.Tests
 
         public string TextOf(string nameOrPath) => Find(nameOrPath).GetComponent<Text>().text;
 
-        public T View<T>() where T : ViewBase => Singleton<ViewManager>.Inst.GetView<T>();
+        public T View<T>() where T : ViewBase => ViewManager.Inst.GetView<T>();
 
         /// <summary>The list tile showing this name, or null.</summary>
         public GameObject Tile(string name)

@@ -175,7 +175,7 @@ namespace Assets.QuateDor.ZHouse.Model
                 ModelDetailControl.Model.CurModelData.Path = fbxPath;
                 _modelInfo = new ModelInfo(obj);
                 OnLoaded(obj);
-                ControlBase<AdjustTextureControl, AdjustTextureModel>.Inst.OpenView(this);
+                AdjustTextureControl.Inst.OpenView(this);
             });
         }
 

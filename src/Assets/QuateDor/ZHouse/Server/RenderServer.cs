@@ -43,7 +43,7 @@ namespace Assets.QuateDor.ZHouse.Server
                     // A rejected task shows a tip to the user and skips the callback.
                     if (respons.msg != "ok")
                     {
-                        Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("开始渲染任务失败");
+                        ViewManager.Inst.OpenView<TipView>().InitShow("开始渲染任务失败");
                         return;
                     }
 

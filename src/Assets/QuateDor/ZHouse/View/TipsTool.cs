@@ -122,7 +122,7 @@ namespace Assets.QuateDor.ZHouse.View
             }
 
             _tipObj = ResourceManager.LoadPrefabs("Tips");
-            Singleton<ViewManager>.Inst.SetPanelParent(_tipObj, ViewLayer.Top);
+            ViewManager.Inst.SetPanelParent(_tipObj, ViewLayer.Top);
         }
 
         private static void OnExit(GameObject go)

@@ -23,7 +23,7 @@ namespace Assets.QuateDor.ZHouse.View
 			// scales from that size.
 			UiCanvas.GetComponent<CanvasScaler>().referenceResolution = Common.AppGlobal.Resolution;
 
-			Singleton<ViewManager>.Inst.OpenView<LoginView>();
+			ViewManager.Inst.OpenView<LoginView>();
 		}
 	}
 }

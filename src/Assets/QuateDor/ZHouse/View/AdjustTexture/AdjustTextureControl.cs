@@ -18,19 +18,19 @@ namespace Assets.QuateDor.ZHouse.View.AdjustTexture
         {
             if (preview.ModelInfo?.Model == null)
             {
-                Singleton<ViewManager>.Inst.OpenView<Tip.TipView>().InitShow("未上传模型");
+                ViewManager.Inst.OpenView<Tip.TipView>().InitShow("未上传模型");
                 return;
             }
 
             Model.Preview = preview;
             Model.NeedHideview = needHideview;
 
-            Singleton<ViewManager>.Inst.OpenView<AdjustTextureView>();
+            ViewManager.Inst.OpenView<AdjustTextureView>();
             // In hidden mode the view is opened only so that OnOpen builds the thumbnail scene,
             // which captures and closes at once. Then it is hidden.
             if (needHideview)
             {
-                Singleton<ViewManager>.Inst.HideView<AdjustTextureView>();
+                ViewManager.Inst.HideView<AdjustTextureView>();
             }
         }
 

@@ -160,7 +160,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
 
         private void SetName(string name)
         {
-            if (ControlBase<BlockListControl, BlockListModel>.Model.IsPublic)
+            if (BlockListControl.Model.IsPublic)
             {
                 name += "(" + _itemData.code + ")";
             }
@@ -248,13 +248,13 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         private void OnEditProduct(GameObject go)
         {
             //编辑作品
-            ControlBase<ProductControl, ProductModel>.Inst.OpenView(_itemData, false, this);
+            ProductControl.Inst.OpenView(_itemData, false, this);
         }
 
         private void OnAddProduct(GameObject go)
         {
             //新增作品
-            ControlBase<ProductControl, ProductModel>.Inst.OpenView(_itemData, true, this);
+            ProductControl.Inst.OpenView(_itemData, true, this);
         }
 
         private void OnClickDelete(GameObject go)
@@ -270,27 +270,27 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 return;
             if (!IsBlock)
             {
-                ControlBase<TilingDetailControl, TilingDetailModel>.Inst.OpenView(ItemData as TilingBaseData);
+                TilingDetailControl.Inst.OpenView(ItemData as TilingBaseData);
             }
             else
             {
-                ControlBase<ModelDetailControl, ModelDetailModel>.Inst.OpenView(ItemData as BlockBaseData);
+                ModelDetailControl.Inst.OpenView(ItemData as BlockBaseData);
             }
         }
 
         private void OnClickUpper(GameObject go)
         {
             ClickHide.Inst.Trigger();
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("请求上架");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("请求上架");
             BlockServer.Publish(ItemData.code, IsBlock, success =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 // In the public list a publish goes to review, so a published item is shown as
                 // pending and a failed one says so; elsewhere its status becomes SJ.
-                if (ControlBase<BlockListControl, BlockListModel>.Model.IsPublic)
+                if (BlockListControl.Model.IsPublic)
                     //审核状态
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(success ? "正在审核中" : "上架失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow(success ? "正在审核中" : "上架失败");
                     if (!success) return;
                     ItemData.status = Dsh;
                     Upper.Value = false;
@@ -298,7 +298,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 }
                 else
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(success ? "上架成功" : "上架失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow(success ? "上架成功" : "上架失败");
                     if (!success) return;
                     ItemData.status = Sj;
                     Upper.Value = true;
@@ -309,11 +309,11 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         private void OnClickLower(GameObject go)
         {
             ClickHide.Inst.Trigger();
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("请求下架");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("请求下架");
             BlockServer.TakeDown(ItemData.code, IsBlock, success =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(success ? "下架成功" : "下架失败");
+                ViewManager.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.OpenView<TipView>().InitShow(success ? "下架成功" : "下架失败");
                 if (!success) return;
                 ItemData.status = "XJ";
                 Upper.Value = false;

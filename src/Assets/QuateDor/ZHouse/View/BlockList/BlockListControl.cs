@@ -19,7 +19,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         public void DeleteBlockOrTiling(BlockItem item, System.Action finish)
         {
             var isBlock = item.IsBlock;
-            Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display("确认删除该" + (isBlock ? "模型" : "贴图") + "？", () =>
+            ViewManager.Inst.OpenView<MsgBoxView>().Display("确认删除该" + (isBlock ? "模型" : "贴图") + "？", () =>
             {
                 var parm = new DeleteBlockParm
                 {
@@ -32,7 +32,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 // texture endpoint matching the item, not the list's current type.
                 BlockServer.Delete(parm, isBlock, (code) =>
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(code == 1 ? "删除成功" : "删除失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow(code == 1 ? "删除成功" : "删除失败");
                     if (code == 1)
                     {
                         finish?.Invoke();
@@ -48,18 +48,18 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         public void Search(string key)
         {
             var isBlock = Model.Type == DataType.Block;
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("搜索中");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("搜索中");
             BlockServer.Search(key, isBlock, Model.IsPublic, (json) =>
             {
                 // The loading view is closed before parsing, so it is dismissed even when nothing
                 // is found.
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 var dataList = BlockServer.ParseBlockList(json, isBlock);
                 // An empty result still overwrites DataList, clearing the list, besides showing
                 // the tip.
                 if (dataList.Count == 0)
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("抱歉，没有找到相关" + (isBlock ? "模型" : "贴图"));
+                    ViewManager.Inst.OpenView<TipView>().InitShow("抱歉，没有找到相关" + (isBlock ? "模型" : "贴图"));
                 }
 
                 Model.DataList.Value = dataList;

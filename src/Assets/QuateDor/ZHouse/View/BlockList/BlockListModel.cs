@@ -93,14 +93,14 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         /// </summary>
         public void GetChildList(string code = "", bool showTip = true)
         {
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("数据请求中");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("数据请求中");
             BlockServer.RequestChildList(IsBlock, IsPublic, (json) =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 DataList.Value = BlockServer.ParseBlockList(json, IsBlock);
                 if (DataList.Value.Count == 0 && showTip)
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("抱歉，没有找到相关" + GetTypeName());
+                    ViewManager.Inst.OpenView<TipView>().InitShow("抱歉，没有找到相关" + GetTypeName());
                 }
             }, code);
         }
@@ -118,13 +118,13 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 return;
             }
 
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("请求材质数据");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("请求材质数据");
             BlockServer.RequestMaterailList((data) =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 if (data == null)
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("获取材质数据失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("获取材质数据失败");
                     return;
                 }
 
@@ -139,13 +139,13 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         /// </summary>
         public void GetTagList(string code, System.Action<List<TagList>> finish)
         {
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("请求标签数据");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("请求标签数据");
             BlockServer.RequestTagList(code, (data) =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 if (data == null)
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("获取标签数据失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("获取标签数据失败");
                 }
 
                 finish?.Invoke(data);

@@ -58,10 +58,10 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         /// </summary>
         private void InitCatagory()
         {
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("初始化数据中");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("初始化数据中");
             _model.RequestCategory(() =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 _category.SetCatalogData(_model.CatalogList);
             });
 

@@ -32,7 +32,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
             _content = go.transform.Find("Scroll/Viewport/Content").gameObject;
             _text = go.transform.Find("Name").GetComponent<Text>();
             // The title adds the type name after the category name.
-            _text.text = menu.name + ControlBase<BlockListControl, BlockListModel>.Model.GetTypeName();
+            _text.text = menu.name + BlockListControl.Model.GetTypeName();
             _text.SetSizeDeltaX(_text.preferredWidth);
 
             _text.gameObject.Get<ClickListener>().OnClick = o =>

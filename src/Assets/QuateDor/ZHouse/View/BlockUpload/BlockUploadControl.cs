@@ -28,7 +28,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
         /// </summary>
         public void UploadModel(string uuid, BlockBaseData basedata, Action<string, BlockBaseData> complete, bool isUpdate)
         {
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("上传中");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("上传中");
 
             // Wrapped in a lambda so the save runs either at once or only after the thumbnail
             // upload succeeds.
@@ -38,7 +38,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
                 basedata = ModelDetailControl.Inst.SetLightingType(basedata);
                 BlockServer.AddOrUpdateBlock(basedata, (msg, data) =>
                 {
-                    Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                    ViewManager.Inst.CloseView<LoadingView>();
                     if (complete != null)
                     {
                         complete(msg, data);
@@ -60,8 +60,8 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
                 // called.
                 if (string.IsNullOrEmpty(path))
                 {
-                    Singleton<ViewManager>.Inst.CloseView<LoadingView>();
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("上传缩略图失败");
+                    ViewManager.Inst.CloseView<LoadingView>();
+                    ViewManager.Inst.OpenView<TipView>().InitShow("上传缩略图失败");
                     return;
                 }
                 basedata.icon = path;

@@ -112,7 +112,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
                 // On failure the flow stops here and the screen stays on step 0.
                 if (string.IsNullOrEmpty(uuid))
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("获取订单号失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("获取订单号失败");
                     return;
                 }
                 ChangeTaskStatus(0, TaskStatus.Finish);
@@ -216,7 +216,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             {
                 if (string.IsNullOrEmpty(path))
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("上传模型失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("上传模型失败");
                     return;
                 }
                 // 成功
@@ -279,7 +279,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             if (res.code == 0 || res.code == -1)
             {
                 MsgBoxParam p = new MsgBoxParam(res.msg, MsgBoxType.Confirm);
-                Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(p, Close, null);
+                ViewManager.Inst.OpenView<MsgBoxView>().Display(p, Close, null);
 
                 Timers.Inst.Remove(Update);
                 return;
@@ -403,7 +403,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
                     OnUploadFinish(data);
                     return;
                 }
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("上传失败");
+                ViewManager.Inst.OpenView<TipView>().InitShow("上传失败");
             }, ModelDetailControl.Model.IsUpdate);
         }
 
@@ -413,7 +413,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
         /// <param name="baseData"></param>
         private void OnUploadFinish(BlockBaseData baseData)
         {
-            Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+            ViewManager.Inst.CloseView<LoadingView>();
 
             // Updating closes this and the detail view and refreshes the list; a new model opens
             // the finish view instead, and is not saved again from here (Enter included).
@@ -421,10 +421,10 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             if (isUpdate)
             {
                 this.Close();
-                Singleton<ViewManager>.Inst.CloseView<ModelDetailView>();
+                ViewManager.Inst.CloseView<ModelDetailView>();
                 BlockListControl.Model.GetChildList(string.Empty, true);
 
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("更新成功");
+                ViewManager.Inst.OpenView<TipView>().InitShow("更新成功");
             }
             else
             {

@@ -56,7 +56,7 @@ namespace Assets.QuateDor.ZHouse.View.Code
             _isShow = false;
             ViewObj = go;
             ViewName = go.name;
-            Singleton<ViewManager>.Inst.SetPanelParent(go, _viewLayer);
+            ViewManager.Inst.SetPanelParent(go, _viewLayer);
             OnOpen();
             AddEvent(ViewObj.transform);
             OnRegistEvent();
@@ -145,7 +145,7 @@ namespace Assets.QuateDor.ZHouse.View.Code
                 return;
             }
             _isShow = false;
-            Singleton<ViewManager>.Inst.RemoveViewFromDict(ViewName);
+            ViewManager.Inst.RemoveViewFromDict(ViewName);
             OnRemoveEvent();
 
             OnClose();

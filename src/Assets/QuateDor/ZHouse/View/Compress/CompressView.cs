@@ -71,7 +71,7 @@ namespace Assets.QuateDor.ZHouse.View.Compress
             this.Close();
             // Closing first and then opening the upload view hands control straight on to the
             // chunked upload.
-            Singleton<ViewManager>.Inst.OpenView<BlockUploadView>();
+            ViewManager.Inst.OpenView<BlockUploadView>();
         }
 
         private void InitCompress()

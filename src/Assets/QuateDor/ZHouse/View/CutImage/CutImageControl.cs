@@ -19,7 +19,7 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             Model.SrcTexture = tex;
             // Resets the requested size to 800 by 800, a 1:1 ratio, on every opening.
             Model.Init();
-            Singleton<ViewManager>.Inst.OpenView<CutImageView>();
+            ViewManager.Inst.OpenView<CutImageView>();
         }
     }
 }

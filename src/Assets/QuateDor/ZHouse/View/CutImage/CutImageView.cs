@@ -211,7 +211,7 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
 
             value = Mathf.Clamp(value, SizeMin, SizeMax);
             input.text = value.ToString();
-            Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow($"设置的长、宽请在{SizeMax}mm以内");
+            ViewManager.Inst.OpenView<TipView>().InitShow($"设置的长、宽请在{SizeMax}mm以内");
             return value;
         }
 

@@ -28,7 +28,7 @@ namespace Assets.QuateDor.ZHouse.View.Download
             }
             else
             {
-                Singleton<ViewManager>.Inst.OpenView<DownloadView>();
+                ViewManager.Inst.OpenView<DownloadView>();
             }
         }
         // 删除下载文件
@@ -124,12 +124,12 @@ namespace Assets.QuateDor.ZHouse.View.Download
                 var filePath = DownloadControl.Inst.SaveFile(www.bytes);
                 if (string.IsNullOrEmpty(filePath))
                 {
-                    Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display("保存程序失败", null, "确定");
+                    ViewManager.Inst.OpenView<MsgBoxView>().Display("保存程序失败", null, "确定");
                 }
                 // 验证文件
                 else if (!FileUtility.MatchFileMd5(filePath, _model.ToolData.toolSetupMD5))
                 {
-                    Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display("下载文件的MD5错误", null, "确定");
+                    ViewManager.Inst.OpenView<MsgBoxView>().Display("下载文件的MD5错误", null, "确定");
                 }
                 else 
                 {
@@ -141,7 +141,7 @@ namespace Assets.QuateDor.ZHouse.View.Download
             }
             else
             {
-                Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display(www.error, null, "确定");
+                ViewManager.Inst.OpenView<MsgBoxView>().Display(www.error, null, "确定");
             }
             // 释放内存
             www.Dispose();

@@ -78,14 +78,14 @@ namespace Assets.QuateDor.ZHouse.View.Example
 
         private System.Collections.IEnumerator PlayVideo()
         {
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("视频加载中");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("视频加载中");
             _videoPlayer.source=VideoSource.Url;
             _videoPlayer.url = "http://media.example/zhouse-model/tools/教程.mp4";
             yield return new WaitForEndOfFrame();
             _rawImage.texture = _videoPlayer.targetTexture;
             _videoPlayer.prepareCompleted+= eventhandler =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 _videoPlayer.Play();
             };
             _videoPlayer.Prepare();

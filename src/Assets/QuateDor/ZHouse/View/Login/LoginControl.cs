@@ -45,20 +45,20 @@ namespace Assets.QuateDor.ZHouse.View.Login
                  account= phone,
                  password=pwd,
             };
-			Singleton<ViewManager>.Inst.OpenView<Loading.LoadingView>().InitContent("登录中");
+			ViewManager.Inst.OpenView<Loading.LoadingView>().InitContent("登录中");
             
 			HttpManager.RequestPost(RequestType.Login,  JsonUtility.ToJson(request),
 				(penson) => {
-                    Singleton<ViewManager>.Inst.CloseView<Loading.LoadingView>();
+                    ViewManager.Inst.CloseView<Loading.LoadingView>();
 					if (penson.Code != HttpRequestStates.Success)
 					{
                         if (penson.Code == HttpRequestStates.NetError)
                         {
-                            Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("无法连接到网络!");
+                            ViewManager.Inst.OpenView<TipView>().InitShow("无法连接到网络!");
                             return;
                         }
 
-                        Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请求失败!");
+                        ViewManager.Inst.OpenView<TipView>().InitShow("请求失败!");
 						return;
 					}
 
@@ -66,7 +66,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
                     Response<string> response = JsonUtility.FromJson<Response<string>>(penson.Data);
 					if (!response.success)
 					{
-						Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(response.message);
+						ViewManager.Inst.OpenView<TipView>().InitShow(response.message);
 						return;
 					}
 
@@ -87,12 +87,12 @@ namespace Assets.QuateDor.ZHouse.View.Login
         /// </summary>
         private void GetToolVersion(Action<int> finish)
         {
-            Singleton<ViewManager>.Inst.OpenView<Loading.LoadingView>().InitContent("验证版本号");
+            ViewManager.Inst.OpenView<Loading.LoadingView>().InitContent("验证版本号");
 
             HttpManager.RequestGet(RequestType.ToolVersion,
                      (revieve) =>
                      {
-                         Singleton<ViewManager>.Inst.CloseView<Loading.LoadingView>();
+                         ViewManager.Inst.CloseView<Loading.LoadingView>();
 
                          if (revieve.Code == HttpRequestStates.Success)
                          {
@@ -101,14 +101,14 @@ namespace Assets.QuateDor.ZHouse.View.Login
                              {
                                  if (AppUtility.IsNewVersion(result.data.version))
                                  {
-                                     Singleton<ViewManager>.Inst.OpenView<MsgBox.MsgBoxView>().Display("已经为您准备好新的版本，请更新后再使用^_^", () =>
+                                     ViewManager.Inst.OpenView<MsgBox.MsgBoxView>().Display("已经为您准备好新的版本，请更新后再使用^_^", () =>
                                      {
-                                         ControlBase<DownloadControl, DownloadModel>.Inst.OpenView(result.data);
+                                         DownloadControl.Inst.OpenView(result.data);
                                      },"立即更新");
                                      return;
                                  }
 
-                                ControlBase<DownloadControl, DownloadModel>.Inst.DeleteUpdateFile();
+                                DownloadControl.Inst.DeleteUpdateFile();
                                  finish?.Invoke(1);
                                  return;
                              }
@@ -139,22 +139,22 @@ namespace Assets.QuateDor.ZHouse.View.Login
                 appVersion = "3.1.2"
             };
 
-            Singleton<ViewManager>.Inst.OpenView<Loading.LoadingView>().InitContent("请求用户数据");
+            ViewManager.Inst.OpenView<Loading.LoadingView>().InitContent("请求用户数据");
 
 			HttpManager.RequestPost(RequestType.EntUser, JsonUtility.ToJson(request),
 				(response) => 
                 {
-                    Singleton<ViewManager>.Inst.CloseView<Loading.LoadingView>();
+                    ViewManager.Inst.CloseView<Loading.LoadingView>();
 
 					if (response.Code != HttpRequestStates.Success)
 					{
 					    if (response.Code == HttpRequestStates.NetError)
 					    {
-					        Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("无法连接到网络!");
+					        ViewManager.Inst.OpenView<TipView>().InitShow("无法连接到网络!");
 					        return;
 					    }
 
-					    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请求失败!");
+					    ViewManager.Inst.OpenView<TipView>().InitShow("请求失败!");
 						return;
 					}
 
@@ -173,7 +173,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 
 					if (response?.data?.userEntResponseList == null || response.data.userEntResponseList.Count == 0)
 					{
-						Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("未获取到企业信息");
+						ViewManager.Inst.OpenView<TipView>().InitShow("未获取到企业信息");
 						return;
 					}
 

@@ -103,7 +103,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
         /// </summary>
         void OnRemenberPassChange(bool bol)
         {
-            ControlBase<LoginControl, LoginModel>.Model.RemenberPassWord = bol;
+            LoginControl.Model.RemenberPassWord = bol;
             PlayerPrefsData.SetRemenberState(bol);
             TogBg.color = bol ? new Color32(243, 107, 27, 255) : new Color32(255, 255, 255, 255);
 
@@ -115,7 +115,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 		{
 			if (input.Length != 11 && input.Length!=0)
 			{
-				Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请输入正确手机号");
+				ViewManager.Inst.OpenView<TipView>().InitShow("请输入正确手机号");
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 		{
             if (input.Length< 6 && input.Length != 0)
             {
-				Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("密码格式错误");
+				ViewManager.Inst.OpenView<TipView>().InitShow("密码格式错误");
             }
 		}
 
@@ -138,16 +138,16 @@ namespace Assets.QuateDor.ZHouse.View.Login
 
 			if (string.IsNullOrEmpty(PhoneNumber.text))
 			{
-				Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请输入手机号");
+				ViewManager.Inst.OpenView<TipView>().InitShow("请输入手机号");
 				return;
 			}
 			if (string.IsNullOrEmpty(Password.text))
 			{
-				Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请输入密码");
+				ViewManager.Inst.OpenView<TipView>().InitShow("请输入密码");
 				return;
 			}
 
-			ControlBase<LoginControl, LoginModel>.Inst.RequestLogin(PhoneNumber.text, Password.text, resut =>
+			LoginControl.Inst.RequestLogin(PhoneNumber.text, Password.text, resut =>
 				{
                     _entList = resut;
                     ShowEntList();
@@ -200,7 +200,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 
 			EventListener.Get<ClickListener>(btnSelect).OnClick = go =>
 			{
-				ControlBase<LoginControl, LoginModel>.Inst.SelectEnt(data);
+				LoginControl.Inst.SelectEnt(data);
 			};
 
 			ResourceManager.LoadTextureFromUrl(data.headPortrait, tex =>

@@ -46,7 +46,7 @@ namespace Assets.QuateDor.ZHouse.View.MessageList
                 }
                 if (!ok)
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("获取消息失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("获取消息失败");
                 }
                 ShowList();
             });

@@ -177,7 +177,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
 
         private void ShowTip(string tip)
         {
-            Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(tip);
+            ViewManager.Inst.OpenView<TipView>().InitShow(tip);
         }
 
         private void OnSelectCategory()

@@ -70,7 +70,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             // panel reads from it on open.
             BlockListControl.Model.GetMaterialList(() =>
            {
-               Singleton<ViewManager>.Inst.OpenView<ModelDetailView>();
+               ViewManager.Inst.OpenView<ModelDetailView>();
            });
         }
 
@@ -89,7 +89,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             if (tris <= 2000 && textureImgSize <= 512)
             {
                 Debug.Log("不需要压缩");
-                Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display("是否上传", () =>
+                ViewManager.Inst.OpenView<MsgBoxView>().Display("是否上传", () =>
                 {
                     // The metrics are recorded only after the user confirms, as an uncompressed
                     // upload: 100% of the faces at size 512.
@@ -98,11 +98,11 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                     Model.CurModelData.TextureMemory = textureMemory;
                     Model.CurModelData.FaceCount = tris;
                     Model.CurModelData.Size = 512;
-                    Singleton<ViewManager>.Inst.OpenView<View.BlockUpload.BlockUploadView>();
+                    ViewManager.Inst.OpenView<View.BlockUpload.BlockUploadView>();
                 });
                 return;
             }
-            Singleton<ViewManager>.Inst.OpenView<CompressView>();
+            ViewManager.Inst.OpenView<CompressView>();
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             // model" tip.
             if (AppUtility.IncludeChinese(path))
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("路径不能有中文");
+                ViewManager.Inst.OpenView<TipView>().InitShow("路径不能有中文");
                 return;
             }
             if (!string.IsNullOrEmpty(path))
@@ -177,7 +177,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             }
             else
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("尚未上传模型");
+                ViewManager.Inst.OpenView<TipView>().InitShow("尚未上传模型");
             }
         }
 

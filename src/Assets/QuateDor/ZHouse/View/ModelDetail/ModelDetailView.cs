@@ -103,7 +103,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                     Close();
                     break;
                 case "ShowTipBtn":
-                    Singleton<ViewManager>.Inst.OpenView<ExampleView>();
+                    ViewManager.Inst.OpenView<ExampleView>();
                     break;
                 case "NexiStepBtn":
                     UpLoadModel();
@@ -218,7 +218,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             }
             else
             {
-                Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display("是否上传", () =>
+                ViewManager.Inst.OpenView<MsgBoxView>().Display("是否上传", () =>
                 {
                     UploadModel(modelData);
                 });
@@ -238,7 +238,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                 }
                 else
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("上传失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("上传失败");
                 }
             });
         }
@@ -252,12 +252,12 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             }
             if (_preview.ModelInfo == null)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("尚未上传模型");
+                ViewManager.Inst.OpenView<TipView>().InitShow("尚未上传模型");
                 return false;
             }
             if (ModelDetailControl.Model.Thumbnail == null)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("尚未设置缩略图");
+                ViewManager.Inst.OpenView<TipView>().InitShow("尚未设置缩略图");
                 return false;
             }
             return true;
@@ -268,14 +268,14 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
             FileInfo info = new FileInfo(path);
             if (!info.Exists)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("文件不存在");
+                ViewManager.Inst.OpenView<TipView>().InitShow("文件不存在");
                 return;
             }
             // The limit is 20 MiB, which is 20,971,520 bytes.
             if (info.Length > 20 * 1024 * 1024)
             {
                 float size = 20;
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow($"上传文件限制{size}M以内，请重新选择");
+                ViewManager.Inst.OpenView<TipView>().InitShow($"上传文件限制{size}M以内，请重新选择");
                 return;
             }
             LoadModel(path);

@@ -110,7 +110,7 @@ namespace Assets.QuateDor.ZHouse.View.Product
         {
             // Deletion happens only after confirmation; the caller's OnDelete does the removal,
             // and nothing happens if no handler is set.
-            Singleton<ViewManager>.Inst.OpenView<MsgBoxView>().Display("是否删除该自定义属性",()=>
+            ViewManager.Inst.OpenView<MsgBoxView>().Display("是否删除该自定义属性",()=>
                 {
                     if (OnDelete == null)
                         return;

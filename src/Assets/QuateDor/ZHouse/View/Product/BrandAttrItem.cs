@@ -18,7 +18,7 @@ namespace Assets.QuateDor.ZHouse.View.Product
             brand.SetParent(go, false);
             // The brand list is parented to the row and placed 120 units below it.
             brand.SetAnchoredPosY(-120f);
-            _brand = new BrandList(brand, ControlBase<ProductControl, ProductModel>.Model.BrandList) { OnSelect = this.OnSelect };
+            _brand = new BrandList(brand, ProductControl.Model.BrandList) { OnSelect = this.OnSelect };
             _tipsObj = AddTips(go, -286);
             TipsTool.AddTips(_tipsObj, "如果没有找到您所需要的品牌,请联系我们400-000-0000进行添加,也可以选择自定义添加");
         }

@@ -150,7 +150,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
 
         private void ShowTip(string tip)
         {
-            Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(tip);
+            ViewManager.Inst.OpenView<TipView>().InitShow(tip);
         }
 
         private void LoadTags(string categoryCode)

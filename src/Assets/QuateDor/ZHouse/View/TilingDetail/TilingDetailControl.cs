@@ -58,7 +58,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
         {
             BlockListControl.Model.GetMaterialList(() =>
             {
-                Singleton<ViewManager>.Inst.OpenView<TilingDetailView>();
+                ViewManager.Inst.OpenView<TilingDetailView>();
             });
         }
 
@@ -76,7 +76,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             }
             else
             {
-                Singleton<ViewManager>.Inst.OpenView<Tip.TipView>().InitShow("尚未上传贴图");
+                ViewManager.Inst.OpenView<Tip.TipView>().InitShow("尚未上传贴图");
             }
         }
 

@@ -86,7 +86,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
                     Close();
                     break;
                 case "ShowTipBtn":
-                    Singleton<ViewManager>.Inst.OpenView<ExampleView>();
+                    ViewManager.Inst.OpenView<ExampleView>();
                     break;
                 case "BtnStep":
                     UploadTiling();
@@ -170,7 +170,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             if (!ExistTexture()) return;
             if (string.IsNullOrEmpty(_matCode))
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请先选择材质");
+                ViewManager.Inst.OpenView<TipView>().InitShow("请先选择材质");
                 return;   
             }
 
@@ -214,7 +214,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
                     //失败
                     _renderSuccess = false;
                     FinishRender();
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("渲染失败");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("渲染失败");
                 }
             });
         }
@@ -285,7 +285,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
         {
             if (_curTexture == null)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("请先上传贴图");
+                ViewManager.Inst.OpenView<TipView>().InitShow("请先上传贴图");
                 return false;
             }
             return true;
@@ -302,20 +302,20 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             if (data == null) return;
             if (_isUploading)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("正在上传,请稍等");
+                ViewManager.Inst.OpenView<TipView>().InitShow("正在上传,请稍等");
                 return;
             }
 
             _isUploading = true;
             var isUpdate = TilingDetailControl.Model.IsUpdate;
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>().InitContent("上传中");
+            ViewManager.Inst.OpenView<LoadingView>().InitContent("上传中");
             Action<String,TilingBaseData> onUploadFinish = (error, tilingBaseData) =>
             {
                 _isUploading = false;
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 if (!string.IsNullOrEmpty(error))
                 {
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow(error);
+                    ViewManager.Inst.OpenView<TipView>().InitShow(error);
                     return;
                 }
 
@@ -323,7 +323,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
                 {
                     Close();
                     BlockListControl.Model.GetChildList(string.Empty, true); //刷新砖块列表
-                    Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("更新成功");
+                    ViewManager.Inst.OpenView<TipView>().InitShow("更新成功");
                     return;
                 }
 
@@ -345,19 +345,19 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             var file = new FileInfo(path);
             if (!file.Exists)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("文件不存在");
+                ViewManager.Inst.OpenView<TipView>().InitShow("文件不存在");
                 return;
             }
             // Files over 20 MiB (20*1024*1024 bytes) are rejected before any loading.
             if (file.Length>20*1024*1024)
             {
-                Singleton<ViewManager>.Inst.OpenView<TipView>().InitShow("上传文件限制20M以内，请重新选择");
+                ViewManager.Inst.OpenView<TipView>().InitShow("上传文件限制20M以内，请重新选择");
                 return;   
             }
-            Singleton<ViewManager>.Inst.OpenView<LoadingView>();
+            ViewManager.Inst.OpenView<LoadingView>();
             TilingDetailControl.Inst.GetTexture(path, texture =>
             {
-                Singleton<ViewManager>.Inst.CloseView<LoadingView>();
+                ViewManager.Inst.CloseView<LoadingView>();
                 CutImageControl.Inst.OpenView(texture, OnCutImage);
             });
         }

@@ -11,10 +11,10 @@ namespace Assets.QuateDor.ZHouse.View.Title
 	{
 		public void OpenView()
 		{
-            Singleton<ViewManager>.Inst.OpenView<TitleView>();
+            ViewManager.Inst.OpenView<TitleView>();
 
-            Singleton<ViewManager>.Inst.OpenView<BlockList.BlockListView>();
-            Singleton<ViewManager>.Inst.OpenView<FullText.FullTextView>();
+            ViewManager.Inst.OpenView<BlockList.BlockListView>();
+            ViewManager.Inst.OpenView<FullText.FullTextView>();
         }
 
 		/// <summary>
@@ -51,10 +51,10 @@ namespace Assets.QuateDor.ZHouse.View.Title
 			}
 			// Closes everything except the title so the block list and full text views are
 			// reopened with the new Type.
-			Singleton<ViewManager>.Inst.CloseOtherView<TitleView>();
+			ViewManager.Inst.CloseOtherView<TitleView>();
             BlockList.BlockListControl.Model.Type = type;
-            Singleton<ViewManager>.Inst.OpenView<BlockList.BlockListView>();
-            Singleton<ViewManager>.Inst.OpenView<FullText.FullTextView>();
+            ViewManager.Inst.OpenView<BlockList.BlockListView>();
+            ViewManager.Inst.OpenView<FullText.FullTextView>();
         }
     }
 }

@@ -275,7 +275,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 					// the list opens.
 					MessageListControl.Inst.SetAllRead(()=>{
 						MessageListControl.Inst.GetNoReadCount();
-						Singleton<ViewManager>.Inst.OpenView<MessageListView>();
+						ViewManager.Inst.OpenView<MessageListView>();
 					});
 					break;
 			}

@@ -11,7 +11,7 @@ namespace Assets.QuateDor.ZHouse.View.UploadFinish
 			// The data is stored in the model before the view opens, so the view can read it when
 			// it opens.
 			Model.BaseData = data;
-			Singleton<ViewManager>.Inst.OpenView<UploadFinishView>();
+			ViewManager.Inst.OpenView<UploadFinishView>();
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Assets.QuateDor.ZHouse.View.UploadFinish
         protected override void OnOpen()
         {
             // The model is read on every open, so BaseData follows the latest upload.
-            _model = ControlBase<UploadFinishControl, UploadFinishModel>.Model;
+            _model = UploadFinishControl.Model;
             Init();
         }
 
@@ -53,12 +53,12 @@ namespace Assets.QuateDor.ZHouse.View.UploadFinish
                 ViewManager.Inst.CloseView<TilingDetailView>();
                 ViewManager.Inst.CloseView<ModelDetailView>();
                 ViewManager.Inst.CloseView<BlockUploadView>();
-                ControlBase<BlockListControl, BlockListModel>.Model.GetChildList(string.Empty, true);
+                BlockListControl.Model.GetChildList(string.Empty, true);
             }
             else if (go.name == "BtnAdd")
             {
                 // Only reachable with product permission, since the button is hidden otherwise.
-                ControlBase<ProductControl, ProductModel>.Inst.OpenView(_model.BaseData, true, null);
+                ProductControl.Inst.OpenView(_model.BaseData, true, null);
             }
         }
     }
