@@ -34,12 +34,11 @@ public class MaskGuid : Image, ICanvasRaycastFilter
     public void SetMask(RectTransform tTarget1, RectTransform tTarget2 = null)
     {
         _target1 = tTarget1;
-        Vector2 anchoredPosition = GetPos(tTarget1.transform);
+        Vector2 anchoredPosition = GetPos(tTarget1);
         Vector4 pos = new Vector4(anchoredPosition.x, anchoredPosition.y, tTarget1.sizeDelta.x, tTarget1.sizeDelta.y);
         material.SetVector("_Mask1", pos);
 
         Vector4 mask2;
-        mask2 = new Vector4();
 
         if(tTarget2 == null)
         {
@@ -47,7 +46,7 @@ public class MaskGuid : Image, ICanvasRaycastFilter
         }
         else
         {
-            Vector2 pos2 = GetPos(tTarget2.transform);
+            Vector2 pos2 = GetPos(tTarget2);
             mask2 = new Vector4(pos2.x, pos2.y, tTarget2.sizeDelta.x, tTarget2.sizeDelta.y);
         }
 
@@ -72,9 +71,7 @@ public class MaskGuid : Image, ICanvasRaycastFilter
         Vector4 mask1 = new Vector4(anchoredPosition.x, anchoredPosition.y, tTarget1.sizeDelta.x, tTarget1.sizeDelta.y);
         mat.SetVector("_Mask1", mask1);
 
-        Vector4 mask2;
-        mask2 = new Vector4();
-        mask2 = new Vector4(0, 0, 0, 0);
+        Vector4 mask2 = new Vector4(0, 0, 0, 0);
         mat.SetVector("_Mask2", mask2);
     }
 
@@ -87,7 +84,7 @@ public class MaskGuid : Image, ICanvasRaycastFilter
 
     private Vector2 GetPos(Transform target)
     {
-        Vector2 pos = Vector2.zero;
+        Vector2 pos;
         Vector2 screenPos = RectTransformUtility.WorldToScreenPoint(null, target.position);
         if (RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.GetComponent<RectTransform>(), screenPos, null, out pos))
         {

@@ -36,7 +36,6 @@ public static class UiUtility
             return null;
         }
         GetRaycastResults(out var results);
-        int hitCount = 0;
 
         for (int i = 0; i < results.Count; i++)
         {
@@ -45,16 +44,11 @@ public static class UiUtility
             {
                 continue;
             }
-            hitCount++;
             trueAction?.Invoke();
             return results[i].gameObject;
         }
 
-        // Always true here, because a hit returns inside the loop.
-        if (hitCount == 0)
-        {
-            falseAction?.Invoke();
-        }
+        falseAction?.Invoke();
 
         return null;
     }
@@ -95,7 +89,6 @@ public static class UiUtility
     /// </summary>
     public static void AutoHide(RectTransform ui, Action hideAction)
     {
-        var camera = UIRoot.Inst.UiCamera;
-        IsHitUiRect(ui, camera, null, hideAction);
+        IsHitUiRect(ui, UIRoot.Inst.UiCamera, null, hideAction);
     }
 }

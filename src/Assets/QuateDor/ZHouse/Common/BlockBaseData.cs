@@ -200,11 +200,10 @@ namespace Assets.QuateDor.ZHouse.Common
         /// </summary>
         public static ProductAttribute GetCurstomAttribute()
         {
-            var attribute = new ProductAttribute
+            return new ProductAttribute
             {
                 attributeValue = string.Empty, attributeName = string.Empty, isDisplay = 1, isFixed = 0,Optional = true
             };
-            return attribute;
         }
     }
 

@@ -15,7 +15,7 @@ namespace Assets.QuateDor.ZHouse.FileManage
         {
             get
             {
-                var path = string.Empty;
+                string path;
                 // Mobile platforms write under persistentDataPath. Desktop and the editor write to
                 // a Temp folder beside the project's Assets folder.
                 if (Application.platform == RuntimePlatform.Android ||

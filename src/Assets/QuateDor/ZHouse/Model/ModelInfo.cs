@@ -49,20 +49,17 @@ namespace Assets.QuateDor.ZHouse.Model
 
         public string GetMeshMemoryStr()
         {
-            var mem = GetMeshMemory();
-            return GetMemoryStr(mem);
+            return GetMemoryStr(GetMeshMemory());
         }
 
         public string GetTextureMemoryStr()
         {
-            var mem = GetTextureMemory();
-            return GetMemoryStr(mem);
+            return GetMemoryStr(GetTextureMemory());
         }
 
         public string GetTotalMemoryStr()
         {
-            var mem = GetTextureMemory() + GetMeshMemory();
-            return GetMemoryStr(mem);
+            return GetMemoryStr(GetTextureMemory() + GetMeshMemory());
         }
 
         public int GetTextureMemory()

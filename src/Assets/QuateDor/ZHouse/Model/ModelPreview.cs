@@ -83,7 +83,7 @@ namespace Assets.QuateDor.ZHouse.Model
             };
             ModelCamera.targetTexture = CameraTexture;
             _center = transform.Find("Center").gameObject;
-            _parent = transform.transform.Find("Model");
+            _parent = transform.Find("Model");
             _cube = _parent.Find("Cube").gameObject;
             _house = transform.Find("Scene").gameObject;
             _circleObj = _house.transform.Find("House/circle").gameObject;
@@ -257,7 +257,7 @@ namespace Assets.QuateDor.ZHouse.Model
             {
                 foreach (var tMat in renderer.materials)
                 {
-                    if (tMat.mainTexture != null && tMat.mainTexture != null)
+                    if (tMat.mainTexture != null)
                     {
                         var mainT = tMat.mainTexture;
                         ImageMaxSize = Mathf.Max(mainT.width, mainT.height, ImageMaxSize);
@@ -422,7 +422,7 @@ namespace Assets.QuateDor.ZHouse.Model
             _distance = distance;
             // Only the local copies are zeroed, so _distanceType and _distance survive a hidden
             // room and take effect again when ShowHouse(true) calls back in here.
-            if (!_house.gameObject.activeSelf)
+            if (!_house.activeSelf)
             {
                 type = 0;
                 distance = 0;
@@ -490,7 +490,7 @@ namespace Assets.QuateDor.ZHouse.Model
             var sizeY = _modelInfo.Size.y;
             var distanceType = _distanceType;
             var distance = _distance;
-            if (!_house.gameObject.activeSelf)
+            if (!_house.activeSelf)
             {
                 // Outside the sample room the stored floor/ceiling choice and distance are
                 // ignored, so the model always rests on the floor; the fields themselves keep the
@@ -565,7 +565,7 @@ namespace Assets.QuateDor.ZHouse.Model
                 Destroy(_lineParent);
             }
             if (_modelInfo == null || _modelInfo.Model == null) return;
-            if (!_cube.gameObject.activeSelf) return;
+            if (!_cube.activeSelf) return;
             _lineParent = new GameObject("Line");
             _lineParent.SetParent(gameObject, false);
             _lineParent.layer = LayerConfig.Preview;

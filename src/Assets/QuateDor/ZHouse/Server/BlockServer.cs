@@ -19,11 +19,11 @@ namespace Assets.QuateDor.ZHouse.Server
         {
             // Parsing is deferred to the OK branch. An unsuccessful body gives finish a null, the
             // same as a transport failure.
-            Action<string> parseData = new Action<string>(json =>
+            Action<string> parseData = json =>
             {
                 Response<FirstCategoryData> response = JsonUtility.FromJson<Response<FirstCategoryData>>(json);
                 finish?.Invoke(response.success ? response.data : null);
-            });
+            };
 
             List<HttpGetParams> parms = new List<HttpGetParams>()
             {

@@ -209,7 +209,7 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
                 var rot = Quaternion.Euler(new Vector3(0, transform.eulerAngles.y, transform.eulerAngles.z));
                 var offset = (transform.right * pos.x + rot * Vector3.forward * pos.y) * _distance * 0.001f;
                 offset.y = 0;
-                _target.transform.position -= offset;
+                _target.position -= offset;
             }
             // The camera follows the target at the current rotation, easing toward it at a rate of
             // 10 per second.

@@ -27,7 +27,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         {
             _obj = obj;
             _content = _obj.transform.Find("Content").GetRectrf();
-            _item = _content.transform.Find("MenuItem").gameObject;
+            _item = _content.Find("MenuItem").gameObject;
             GameObject goAll = _obj.transform.Find("BtnAll").gameObject;
             goAll.GetComponent<Text>().text = "全部" + BlockListControl.Model.GetTypeName();
             EventListener.Get<ClickListener>(goAll).OnClick = go => { OnClick?.Invoke(string.Empty); };

@@ -223,8 +223,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
             // Two ItemList pages alternate. MoveType.None refills the visible one; a move fills
             // the hidden one, which then slides into view.
             var showCurPage = type == MoveType.None ? _showCurPage : !_showCurPage;
-            var blockItems = showCurPage ? _curPage : _nextPage;
-            return blockItems;
+            return showCurPage ? _curPage : _nextPage;
         }
 
         #region Drag

@@ -13,8 +13,7 @@ namespace Assets.QuateDor.ZHouse.View.Code
             {
                 if (_instance == null)
                 {
-                    var inst = new T();
-                    _instance = inst;
+                    _instance = new T();
                 }
                 return _instance;
             }
@@ -27,8 +26,7 @@ namespace Assets.QuateDor.ZHouse.View.Code
                 // Created on first access, not on construction; not guarded for concurrent access.
                 if (_model == null)
                 {
-                    var model = new TM();
-                    _model = model;
+                    _model = new TM();
                 }
                 return _model;
             }

@@ -125,7 +125,7 @@ namespace Assets.QuateDor.ZHouse.View.Code
                 return;
             }
             // Set before the fade so a second Hide during the fade does nothing.
-            _isShow = false; ;
+            _isShow = false;
             FadeOutAnim(() =>
             {
                 // Uses _isShow, so a Show during the fade leaves the object active.
@@ -198,7 +198,7 @@ namespace Assets.QuateDor.ZHouse.View.Code
                 Debug.LogWarning("需要添加点击事件的对象为NULL");
                 return;
             }
-            EventListener.Get<ClickListener>(go).OnClick = OnClick; ;
+            EventListener.Get<ClickListener>(go).OnClick = OnClick;
         }
 
         /// <summary>

@@ -60,7 +60,7 @@ namespace Assets.QuateDor.ZHouse.View.Compress
             ModelDetailControl.Model.CurModelData.FacePercent = facePer * 100;
             // The texture memory stored is the model's current value, not one recomputed for the
             // chosen size.
-            ModelDetailControl.Model.CurModelData.TextureMemory = textureMemory; ;
+            ModelDetailControl.Model.CurModelData.TextureMemory = textureMemory;
             ModelDetailControl.Model.CurModelData.FaceCount = faceCount;
             ModelDetailControl.Model.CurModelData.Size = textureSize;
 

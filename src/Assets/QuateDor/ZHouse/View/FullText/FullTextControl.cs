@@ -9,9 +9,8 @@ namespace Assets.QuateDor.ZHouse.View.FullText
         {
             Vector2 viewPos;
             var screenPos = UIRoot.Inst.UiCamera.WorldToScreenPoint(targetPos);
-            Vector2 screenPoint = screenPos;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(UIRoot.Inst.UiCanvas.transform.GetRectrf(),
-                screenPoint, UIRoot.Inst.UiCamera, out viewPos);
+                screenPos, UIRoot.Inst.UiCamera, out viewPos);
             return viewPos;
         }
     }

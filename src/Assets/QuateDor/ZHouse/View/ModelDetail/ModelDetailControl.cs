@@ -277,8 +277,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
                 return null;
             }
             // KeyNotFoundException is thrown if this key's entry has not been filled yet.
-            ModelAttTypeList list = Model.ModelAttTypes[Model.ModelAttKeys[(int)attribute]];
-            return list;
+            return Model.ModelAttTypes[Model.ModelAttKeys[(int)attribute]];
         }
 
         /// <summary>

@@ -163,12 +163,12 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
         /// </summary>
         private int GetInt(string value)
         {
-            int type = -1;
-            if (!int.TryParse(value, out type))
+            int result;
+            if (!int.TryParse(value, out result))
             {
                 return -1;
             }
-            return type;
+            return result;
         }
 
         /// <summary>

@@ -18,8 +18,6 @@ namespace Assets.QuateDor.ZHouse.View.Product
     /// </summary>
     public class ProductControl : ControlBase<ProductControl, ProductModel>
     {
-        private static Action ft;
-
         /// <summary>
         /// When isAdd is true, the attribute template for the code is fetched and given defaults;
         /// otherwise the saved product detail is fetched. Either way the view opens only after the

@@ -66,7 +66,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             _upView = GetChildComponent<RectTransform>(_content.gameObject, "UpExampleView");
             _emptyTip = GetChildComponent<Transform>(_upView.gameObject, "Emptyicon");
             _image = GetChildComponent<RawImage>(_upView.gameObject, "Content/Render");
-            var attribute = _content.transform.Find("Attribute").gameObject;
+            var attribute = _content.Find("Attribute").gameObject;
             var data = TilingDetailControl.Model.CurTilingData;
             _matCode = data.materialBallCode;
             _attribute = new TilingAttribute(attribute, data)

@@ -51,7 +51,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 
 		void SetAccoutInfo()
 		{
-			var info = _tipBg.transform.Find("Info").gameObject;
+			var info = _tipBg.Find("Info").gameObject;
 			_accout = info.transform.Find("Accout").gameObject;
 
 			// The badge stays hidden until the first unread count arrives.
@@ -133,8 +133,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 		void InitVersion()
 		{
 			var tx = GetChildComponent<Text>(_tipBg.gameObject, "Version/Version");
-			var version = "模型管理工具";
-			tx.text = version;
+			tx.text = "模型管理工具";
 		}
 
 		void OnModelTogClick(bool isOn)

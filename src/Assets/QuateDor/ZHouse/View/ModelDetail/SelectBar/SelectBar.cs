@@ -41,7 +41,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail.SelectBar
             {
                 // Existing children are reused by index and only the shortfall is instantiated, so
                 // Content holds at least as many children as the longest list shown so far.
-                GameObject go = i < Content.childCount ? Content.GetChild(i).gameObject : Instantiate(Item, Content) as GameObject;
+                GameObject go = i < Content.childCount ? Content.GetChild(i).gameObject : Instantiate(Item, Content);
                 // The item is named after the entry's dictNum.
                 go.name = datas[i].dictNum;
                 // Items take the bar's width and keep their own height.

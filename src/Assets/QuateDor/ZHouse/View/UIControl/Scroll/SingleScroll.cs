@@ -31,8 +31,7 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Scroll
 		/// <param name="x"></param>
 		public void SetPosX(float x)
 		{
-			RectTransform rt = _obj.GetRectrf();
-			rt?.SetAnchoredPosX(x);
+			_obj.GetRectrf()?.SetAnchoredPosX(x);
 		}
 
 		/// <summary>
@@ -41,8 +40,7 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Scroll
 		/// <param name="width"></param>
 		public void SetWidth(float width)
 		{
-			RectTransform rt = _obj.GetRectrf();
-			rt?.SetSizeDeltaX(width);
+			_obj.GetRectrf()?.SetSizeDeltaX(width);
 		}
 
 		/// <summary>
