@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using Assets.QuateDor.ZHouse.Common;
 using Assets.QuateDor.ZHouse.Common.Extension;
+using Assets.QuateDor.ZHouse.View;
 using Assets.QuateDor.ZHouse.View.FullText;
 using UnityEngine;
 using UnityEngine.UI;
@@ -69,7 +70,7 @@ public class EllipticalText : BehaviourBase
             TagetPos = transform.position,
             MaxWidth = 210,
         };
-        EventDispatcher.Trigger("UpdataFullText", info);
+        EventDispatcher.Trigger(ViewEventKey.UpdataFullText, info);
     }
     private void OnExit(GameObject go)
     {
@@ -84,6 +85,6 @@ public class EllipticalText : BehaviourBase
             TagetPos = transform.position,
             MaxWidth = 210,
         };
-        EventDispatcher.Trigger("UpdataFullText", info);
+        EventDispatcher.Trigger(ViewEventKey.UpdataFullText, info);
     }
 }

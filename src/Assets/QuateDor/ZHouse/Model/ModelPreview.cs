@@ -501,9 +501,9 @@ namespace Assets.QuateDor.ZHouse.Model
 
             if (distanceType == 0)
             {
-                // Axis type 1 lifts the model by half its height, type 2 by its full height,
+                // A Bottom axis lifts the model by half its height, a Back axis by its full height,
                 // anything else by 0. Distance is in millimetres, so 300 adds 0.3.
-                var pos = _axisType == 1 ? sizeY * 0.5f : _axisType == 2 ? sizeY : 0;
+                var pos = _axisType == (int)AxisType.Bottom ? sizeY * 0.5f : _axisType == (int)AxisType.Back ? sizeY : 0;
                 _model.SetLocalPosY(pos + distance * 0.001f);
             }
             else
@@ -511,7 +511,7 @@ namespace Assets.QuateDor.ZHouse.Model
                 // Ceiling mode mirrors floor mode: axis type 0 and 2 swap roles, and the model is
                 // placed down from the 2.8 ceiling height. Example: size.y 1, axis type 0,
                 // distance 500 gives 2.8 - 1 - 0.5 = 1.3.
-                var pos = _axisType == 1 ? sizeY * 0.5f : _axisType == 0 ? sizeY : 0;
+                var pos = _axisType == (int)AxisType.Bottom ? sizeY * 0.5f : _axisType == 0 ? sizeY : 0;
                 _model.SetLocalPosY(2.8f - pos - distance * 0.001f);
             }
         }

@@ -78,7 +78,7 @@ namespace Assets.QuateDor.ZHouse.View.AdjustTexture
             // The thumbnail flag is set before the event fires, so listeners already see it as
             // set.
             ModelDetailControl.Model.IsSetThumbnail = true;
-            EventDispatcher.Trigger("UpdateModelThumbnail", texture);
+            EventDispatcher.Trigger(ViewEvent.UpdateModelThumbnail, texture);
         }
     }
 }

@@ -202,7 +202,7 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             // clamped and show the tip.
             if (value == 0)
             {
-                value = 1;
+                value = SizeMin;
                 // Setting the text raises onValueChanged again, but the new value is in range so
                 // it returns at once.
                 input.text = value.ToString();

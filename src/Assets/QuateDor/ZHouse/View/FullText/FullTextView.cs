@@ -33,12 +33,12 @@ namespace Assets.QuateDor.ZHouse.View.FullText
 
         protected override void OnRegistEvent()
         {
-            EventDispatcher.Add<FullTextInfo>("UpdataFullText",UpdateFullText);
+            EventDispatcher.Add<FullTextInfo>(ViewEventKey.UpdataFullText,UpdateFullText);
         }
 
         protected override void OnRemoveEvent()
         {
-            EventDispatcher.Remove<FullTextInfo>("UpdataFullText",UpdateFullText);
+            EventDispatcher.Remove<FullTextInfo>(ViewEventKey.UpdataFullText,UpdateFullText);
         }
     }
 

@@ -60,7 +60,7 @@ namespace Assets.QuateDor.ZHouse.View.FullText
                 TagetPos = transform.position,
                 MaxWidth = 210,
             };
-            EventDispatcher.Trigger("UpdataFullText", info);
+            EventDispatcher.Trigger(ViewEventKey.UpdataFullText, info);
         }
         private void OnExit(GameObject go)
         {
@@ -75,7 +75,7 @@ namespace Assets.QuateDor.ZHouse.View.FullText
                 TagetPos = transform.position,
                 MaxWidth = 210,
             };
-            EventDispatcher.Trigger("UpdataFullText", info);
+            EventDispatcher.Trigger(ViewEventKey.UpdataFullText, info);
         }
     }
 }

@@ -115,7 +115,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
 
         protected override void OnRegistEvent()
         {
-            EventDispatcher.Add<Texture2D>("UpdateModelThumbnail", UpdateThumbnail);
+            EventDispatcher.Add<Texture2D>(ViewEvent.UpdateModelThumbnail, UpdateThumbnail);
             _preview.OnChange += OnChangeModelInfo;
             _showHouse.onValueChanged.AddListener((isOn) =>
             {
@@ -190,7 +190,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
 
         protected override void OnRemoveEvent()
         {
-            EventDispatcher.Remove<Texture2D>("UpdateModelThumbnail", UpdateThumbnail);
+            EventDispatcher.Remove<Texture2D>(ViewEvent.UpdateModelThumbnail, UpdateThumbnail);
             _preview.OnChange -= OnChangeModelInfo;
             _showHouse.onValueChanged.RemoveAllListeners();
             _showCube.onValueChanged.RemoveAllListeners();

@@ -74,7 +74,7 @@ namespace Assets.QuateDor.ZHouse.View.Product
         private void AddAddressTips()
         {
             // The address hint is added only for this one attributeId.
-            if (!"aee9b3cf6b094198b162f54098dfa9a2".Equals(_curData.attributeId))
+            if (!AttributeId.AddressId.Equals(_curData.attributeId))
                 return;
            _tipsObj = AddTips(_obj, -315);
             TipsTool.AddTips(_tipsObj, "请填写您门店或企业的详细地址，建议在地图软件中复制可搜索定位到的准确地址信息");

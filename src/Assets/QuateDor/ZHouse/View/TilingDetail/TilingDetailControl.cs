@@ -180,7 +180,7 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             Action<string> upload = highUrl =>
             {
                 param.Prefix = "big";
-                UploadImage(param, 512, url =>
+                UploadImage(param, TextureSize, url =>
                 {
                     if (string.IsNullOrEmpty(url))
                     {
