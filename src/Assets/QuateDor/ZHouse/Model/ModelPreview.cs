@@ -104,7 +104,7 @@ namespace Assets.QuateDor.ZHouse.Model
         /// <summary>
         /// 大小
         /// </summary>
-        private int _objSize;
+        private int _fileSize;
 
         /// <summary>
         /// 距离的参考
@@ -230,7 +230,7 @@ namespace Assets.QuateDor.ZHouse.Model
                 var go = www.assetBundle.LoadAsset<GameObject>("zbj");
                 // The size shown by GetSizeStr is only set by package loads; FBX loads leave the
                 // previous value.
-                _objSize = www.bytesDownloaded;
+                _fileSize = www.bytesDownloaded;
                 if (go != null)
                 {
                     finish?.Invoke(Instantiate(go));
@@ -308,7 +308,7 @@ namespace Assets.QuateDor.ZHouse.Model
             var renderers = obj.GetComponentsInChildren<Renderer>();
             foreach (var renderer in renderers)
             {
-                var newMat = new Dictionary<int, string>();
+                var replacementPaths = new Dictionary<int, string>();
                 var len = renderer.materials.Length;
                 for (var i = 0; i < len; ++i)
                 {
@@ -349,35 +349,35 @@ namespace Assets.QuateDor.ZHouse.Model
                     }
                     else if (mat.name.Contains("_blackmetal"))
                     {
-                        newMat.Add(i, "Block/BlackMetal");
+                        replacementPaths.Add(i, "Block/BlackMetal");
                     }
                     else if (mat.name.Contains("_gold"))
                     {
-                        newMat.Add(i, "Block/GoldMetal");
+                        replacementPaths.Add(i, "Block/GoldMetal");
                     }
                     else if (mat.name.Contains("_metal"))
                     {
-                        newMat.Add(i, "Block/Metal");
+                        replacementPaths.Add(i, "Block/Metal");
                     }
                     else if (mat.name.Contains("_ceramic"))
                     {
-                        newMat.Add(i, "Block/Ceramic");
+                        replacementPaths.Add(i, "Block/Ceramic");
                     }
                     else if (mat.name.Contains("mirror"))
                     {
-                        newMat.Add(i, "Block/Metal");
+                        replacementPaths.Add(i, "Block/Metal");
                     }
                 }
 
                 // Renderers with no name-matched replacement keep their edited materials as they
                 // are; a new array is built only when at least one slot is swapped.
-                if (newMat.Count <= 0) continue;
+                if (replacementPaths.Count <= 0) continue;
                 var newMats = new Material[len];
                 for (int i = 0; i < len; ++i)
                 {
-                    if (newMat.ContainsKey(i))
+                    if (replacementPaths.ContainsKey(i))
                     {
-                        newMats[i] = ResourceManager.LoadAsset<Material>(newMat[i]);
+                        newMats[i] = ResourceManager.LoadAsset<Material>(replacementPaths[i]);
                     }
                     else
                     {
@@ -473,12 +473,12 @@ namespace Assets.QuateDor.ZHouse.Model
         {
             // Example: 1,572,864 bytes shows "1.50M" and 2,048 bytes shows "2.00KB"; exactly 1 MiB
             // still shows in KB.
-            if (_objSize > 1024 * 1024)
+            if (_fileSize > 1024 * 1024)
             {
-                return (_objSize / 1024f / 1024f).ToString("0.00") + "M";
+                return (_fileSize / 1024f / 1024f).ToString("0.00") + "M";
             }
 
-            return (_objSize / 1024f).ToString("0.00") + "KB";
+            return (_fileSize / 1024f).ToString("0.00") + "KB";
         }
 
         /// <summary>
@@ -574,12 +574,12 @@ namespace Assets.QuateDor.ZHouse.Model
             _lineParent.transform.localPosition = _cube.transform.localPosition;
             // 0.05 is both the gap between the model and each dimension line and the half-length
             // of its end ticks.
-            var height = 0.05f;
+            var gap = 0.05f;
 
             var size = _modelInfo.Size;
-            SetHeightLine(size, height);
-            SetWidthLine(size, height);
-            SetThickLine(size, height);
+            SetHeightLine(size, gap);
+            SetWidthLine(size, gap);
+            SetThickLine(size, gap);
         }
 
         /// <summary>

@@ -68,10 +68,10 @@ namespace Assets.QuateDor.ZHouse.Server
                 if (response.Code == HttpRequestStates.OK)
                 {
                     // On any failure finish receives null, not an empty list.
-                    var karList = JsonUtility.FromJson<Response<MaterialList>>(response.Data);
-                    if (karList.success)
+                    var result = JsonUtility.FromJson<Response<MaterialList>>(response.Data);
+                    if (result.success)
                     {
-                        finish?.Invoke(karList.data.list);
+                        finish?.Invoke(result.data.list);
                         return;
                     }
                 }
@@ -92,10 +92,10 @@ namespace Assets.QuateDor.ZHouse.Server
                 if (response.Code == HttpRequestStates.OK)
                 {
                     // Callers get null on failure and must check before iterating.
-                    var karList = JsonUtility.FromJson<Response<List<TagList>>>(response.Data);
-                    if (karList.success)
+                    var result = JsonUtility.FromJson<Response<List<TagList>>>(response.Data);
+                    if (result.success)
                     {
-                        finish?.Invoke(karList.data);
+                        finish?.Invoke(result.data);
                         return;
                     }
                 }
@@ -181,19 +181,19 @@ namespace Assets.QuateDor.ZHouse.Server
             List<ObjectBaseData> listData = new List<ObjectBaseData>();
             if (isBlock)
             {
-                var karList = JsonUtility.FromJson<Response<BlockListResponse>>(json);
+                var result = JsonUtility.FromJson<Response<BlockListResponse>>(json);
                 // A null data or list is treated as no items.
-                if (karList.success && karList.data?.list != null)
+                if (result.success && result.data?.list != null)
                 {
-                    listData.AddRange(karList.data.list);
+                    listData.AddRange(result.data.list);
                 }
             }
             else
             {
-                var karList = JsonUtility.FromJson<Response<TilingListResponse>>(json);
-                if (karList.success && karList.data?.list != null)
+                var result = JsonUtility.FromJson<Response<TilingListResponse>>(json);
+                if (result.success && result.data?.list != null)
                 {
-                    listData.AddRange(karList.data.list);
+                    listData.AddRange(result.data.list);
                 }
             }
             return listData;
@@ -394,10 +394,10 @@ namespace Assets.QuateDor.ZHouse.Server
                 if (respose.Code == HttpRequestStates.OK)
                 {
                     // data is assigned only when success is true.
-                    Response<List<DefualtAttribute>> develop = JsonUtility.FromJson<Response<List<DefualtAttribute>>>(respose.Data);
-                    if (develop.success)
+                    Response<List<DefualtAttribute>> result = JsonUtility.FromJson<Response<List<DefualtAttribute>>>(respose.Data);
+                    if (result.success)
                     {
-                        BlockListControl.Model.DefualtAttributes = develop.data;
+                        BlockListControl.Model.DefualtAttributes = result.data;
                     }
                 }
             });

@@ -125,7 +125,7 @@ namespace Assets.QuateDor.ZHouse.Server
             byte[] bytes = File.ReadAllBytes(data.Path);
             form.AddBinaryData("file", bytes, fileName);
 
-            Timers.Inst.StartCoroutine(RequestPost(form, url, code => finish?.Invoke(code == string.Empty ? string.Empty : fileName)));
+            Timers.Inst.StartCoroutine(RequestPost(form, url, responseText => finish?.Invoke(responseText == string.Empty ? string.Empty : fileName)));
         }
 
         /// <summary>
@@ -143,9 +143,9 @@ namespace Assets.QuateDor.ZHouse.Server
             form.AddBinaryData("file", param.Data, param.GetName());
 
             Timers.Inst.StartCoroutine(RequestPost(form, url,
-                code =>
+                responseText =>
                 {
-                    if (!string.IsNullOrEmpty(code))
+                    if (!string.IsNullOrEmpty(responseText))
                     {
                         finish?.Invoke("upload/" + param.Category + "/" + param.UUid + "/" + param.GetName());
                     }

@@ -20,7 +20,7 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
 
         private Camera _myCamera;
         private float _t;
-        private bool damping,_once;
+        private bool damping,_isEasing;
 
         private Quaternion _rotation;
         private Vector3 _position;
@@ -77,9 +77,9 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
         {
             // The Vector2 keeps the euler x (pitch) and y (yaw) only. Pitch is clamped to the
             // YMin..YMax range.
-            Vector2 temp = transform.eulerAngles;
-            _x1 = temp.y;
-            _y1 = temp.x;
+            Vector2 angles = transform.eulerAngles;
+            _x1 = angles.y;
+            _y1 = angles.x;
             _x = _x1;
             _y = _y1;
             _y1 = ClampAngle(_y1, YMin, YMax);
@@ -155,24 +155,24 @@ namespace Assets.QuateDor.ZHouse.House3D.Camera3D
             if (!_target || !_myCamera.enabled)
                 return;
 
-            if (_once)
+            if (_isEasing)
             {
                 // Stops easing once both yaw and pitch are within 0.01 of their targets.
                 if (Mathf.Abs(_x1 - _x) < 0.01f && Mathf.Abs(_y1 - _y) < 0.01f)
-                    _once = false;
+                    _isEasing = false;
                 Camerarotate();
             }
 
             if (Input.GetMouseButton(0) && !Input.GetMouseButton(1) && _isCanDrag)
             {
-                _once = false;
+                _isEasing = false;
                 _speed = 3F;
                 _t = 0;
                 // A full-screen-width drag turns the yaw by 250 degrees, and the same holds for
                 // height and pitch.
                 _x += InputManager.DeltaPos.x / Screen.width * 250;
                 _y -= InputManager.DeltaPos.y / Screen.height * 250;
-                _once = true;
+                _isEasing = true;
             }
 
             if (Input.GetMouseButtonUp(0) && _isCanDrag)
