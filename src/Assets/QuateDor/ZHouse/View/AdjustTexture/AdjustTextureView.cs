@@ -142,24 +142,24 @@ namespace Assets.QuateDor.ZHouse.View.AdjustTexture
             Renderer[] renderers = obj.GetComponentsInChildren<Renderer>();
             foreach (Renderer renderer in renderers)
             {
-                List<int> rendererList = new List<int>();
+                List<int> transIndices = new List<int>();
                 int length = renderer.materials.Length;
                 for (int i = 0; i < length; i++)
                 {
                     Material meterial = renderer.materials[i];
                     if (meterial.name.Contains("_trans"))
                     {
-                        rendererList.Add(i);
+                        transIndices.Add(i);
                     }
                 }
 
-                if (rendererList.Count <= 0)
+                if (transIndices.Count <= 0)
                     continue;
 
                 Material[] newMeterial = new Material[length];
                 for (int i = 0; i < length; i++)
                 {
-                    newMeterial[i] = rendererList.Contains(i) ? ResourceManager.LoadAsset<Material>("Glass") : renderer.materials[i];
+                    newMeterial[i] = transIndices.Contains(i) ? ResourceManager.LoadAsset<Material>("Glass") : renderer.materials[i];
                 }
 
                 renderer.materials = newMeterial;

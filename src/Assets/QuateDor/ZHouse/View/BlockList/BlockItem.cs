@@ -151,10 +151,10 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 return;
             _btnEditProduct.SetActive(_itemData.ExistProduct);
             _btnAddProduct.SetActive(!_btnEditProduct.activeSelf);
-            var public1 = Obj.transform.Find("Public").gameObject;
-            if(public1 == null) return;
-            public1.SetActive(_itemData.isOpened.Equals(1));
-            var image = public1.GetComponent<Image>();
+            var publicObj = Obj.transform.Find("Public").gameObject;
+            if(publicObj == null) return;
+            publicObj.SetActive(_itemData.isOpened.Equals(1));
+            var image = publicObj.GetComponent<Image>();
             if(image != null) image.sprite = ControlBase<LoginControl, LoginModel>.Model.ProductPermission.Value ? _publicSprite : _pblicNorSprite;
         }
 

@@ -67,9 +67,9 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 // Tiles also forward drag events, so a swipe that starts on a tile still turns the
                 // page.
                 AddDragEvent(blockItem.Obj);
-                blockItem.OnDelete = delegate(BlockItem blockItem1)
+                blockItem.OnDelete = delegate(BlockItem item)
                 {
-                    OnDelete?.Invoke(blockItem1);
+                    OnDelete?.Invoke(item);
                 };
             }
         }

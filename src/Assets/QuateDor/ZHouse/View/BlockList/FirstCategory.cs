@@ -59,14 +59,14 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                 obj.SetParent(_content, false);
                 obj.SetActive(true);
 
-                var subat = new SecondCategory(obj, catalog);
-                subat.SetPosY(posY);
-                _childList.Add(subat);
+                var subCat = new SecondCategory(obj, catalog);
+                subCat.SetPosY(posY);
+                _childList.Add(subCat);
                 // Rows stack downward: each row is placed at the running offset, which then drops
                 // by its Height.
-                posY -= subat.Height;
+                posY -= subCat.Height;
 
-                subat.OnClick = (code) =>
+                subCat.OnClick = (code) =>
                 {
                     if (OnClick == null) return;
                     OnClick.Invoke(code);

@@ -10,7 +10,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
     public class ItemList
     {
         private readonly GameObject _pageObj;
-        private List<BlockItem> _itemObjs;
+        private List<BlockItem> _blockItems;
         private readonly int _maxCount;
         private readonly GameObject _item;
 
@@ -27,18 +27,18 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
 
         public List<BlockItem> BlockItems
         {
-            get { return _itemObjs; }
+            get { return _blockItems; }
         }
 
         private void InitItem()
         {
-            _itemObjs = new List<BlockItem>();
+            _blockItems = new List<BlockItem>();
             for (var i = 0; i < _maxCount; i++)
             {
                 var item = Object.Instantiate(_item);
                 item.SetParent(_pageObj, false);
                 var blockItem = new BlockItem(item);
-                _itemObjs.Add(blockItem);
+                _blockItems.Add(blockItem);
             }
 
             UnityEngine.Object.Destroy(_item);
@@ -53,7 +53,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
         {
             for (var i = 0; i < _maxCount; i++)
             {
-                var obj = _itemObjs[i];
+                var blockItem = _blockItems[i];
                 ObjectBaseData data = null;
                 var index = i + startIndex;
                 if (dataList != null && index < dataList.Count)
@@ -61,7 +61,7 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
                     data = dataList[index];
                 }
 
-                obj.SetItemData(data);
+                blockItem.SetItemData(data);
             }
         }
 
@@ -72,15 +72,15 @@ namespace Assets.QuateDor.ZHouse.View.BlockList
 
         public void Dispose()
         {
-            if (_itemObjs == null)
+            if (_blockItems == null)
                 return;
 
             for (var i = 0; i < _maxCount; i++)
             {
-                _itemObjs[i].Dispose();
+                _blockItems[i].Dispose();
             }
 
-            _itemObjs = null;
+            _blockItems = null;
         }
     }
 }

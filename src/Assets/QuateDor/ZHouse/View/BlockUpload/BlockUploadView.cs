@@ -329,14 +329,14 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
             // One path per platform, filled in by the {0} slot; example
             // "upload/<category>/<uuid>/android/<name>".
             var path = "upload/" + _modelData.Category + "/" + _uuid + "/{0}/" + UploadServer.GetModelNameByUUid(_uuid);
-            string fbxModelUrl = string.Format(path, "windows");
-            _baseData.pcModelUrl = fbxModelUrl;
+            string pcModelUrl = string.Format(path, "windows");
+            _baseData.pcModelUrl = pcModelUrl;
             _baseData.androidModelUrl = string.Format(path, "android");
             _baseData.iosModelUrl = string.Format(path, "ios");
             _baseData.highModelUrl = string.Format(path, "high");
 
             _render.texture = _preview.CameraTexture;
-            _preview.LoadModel(fbxModelUrl);
+            _preview.LoadModel(pcModelUrl);
 
             // Saving is only allowed once a model is shown.
             _btnUpload.interactable = true;
@@ -444,17 +444,16 @@ namespace Assets.QuateDor.ZHouse.View.BlockUpload
         // 设置属性显示
         private void SetAttribute(ModelInfo oldInfo, ModelInfo info)
         {
-            GameObject obj = _attrObj;
             _attrObj.SetActive(true);
-            Text face = this.GetChildComponent<Text>(obj, "face");
-            face.text = "原始面数:" + oldInfo.TrisCount;
-            Text face1 = this.GetChildComponent<Text>(obj, "face1");
-            face1.text = "当前面数:" + info.TrisCount;
-            Text tiling = this.GetChildComponent<Text>(obj, "tiling");
-            tiling.text = "原始内存:" + oldInfo.GetTotalMemoryStr();
-            Text tiling1 = this.GetChildComponent<Text>(obj, "tiling1");
-            tiling1.text = "当前内存:" + info.GetTotalMemoryStr();
-            Text size = this.GetChildComponent<Text>(obj, "size");
+            Text oldFaces = this.GetChildComponent<Text>(_attrObj, "face");
+            oldFaces.text = "原始面数:" + oldInfo.TrisCount;
+            Text faces = this.GetChildComponent<Text>(_attrObj, "face1");
+            faces.text = "当前面数:" + info.TrisCount;
+            Text oldMemory = this.GetChildComponent<Text>(_attrObj, "tiling");
+            oldMemory.text = "原始内存:" + oldInfo.GetTotalMemoryStr();
+            Text memory = this.GetChildComponent<Text>(_attrObj, "tiling1");
+            memory.text = "当前内存:" + info.GetTotalMemoryStr();
+            Text size = this.GetChildComponent<Text>(_attrObj, "size");
             size.text = "文件大小:" + _preview.GetSizeStr();
         }
 
