@@ -22,30 +22,30 @@ namespace Assets.QuateDor.ZHouse.View.Compress
             var list = Model.TrisTypes;
             for (int i = 0; i < list.Count; i++)
             {
-                var temp = new ModelAttType();
-                temp.dictNum = i.ToString();
-                temp.dictValue = list[i].ToString();
-                temp.orderNum = list[i];
-                typeList.Add(temp);
+                var option = new ModelAttType();
+                option.dictNum = i.ToString();
+                option.dictValue = list[i].ToString();
+                option.orderNum = list[i];
+                typeList.Add(option);
             }
             attList.data = typeList;
             Model.FaceCountSelectRect = attList;
 
             var sizeDictList = new ModelAttTypeList();
-            var faceSizeList = new List<ModelAttType>();
+            var sizeOptions = new List<ModelAttType>();
             var sizeList = Model.TilSizeTypes;
 
             for (int i = 0; i < sizeList.Count; i++)
             {
-                var temp = new ModelAttType();
-                temp.dictNum = i.ToString();
+                var option = new ModelAttType();
+                option.dictNum = i.ToString();
                 // Labels are square, e.g. 512 becomes "512*512"; orderNum keeps the raw number
                 // that is passed on when the user confirms.
-                temp.dictValue = sizeList[i] + "*" + sizeList[i];
-                temp.orderNum = sizeList[i];
-                faceSizeList.Add(temp);
+                option.dictValue = sizeList[i] + "*" + sizeList[i];
+                option.orderNum = sizeList[i];
+                sizeOptions.Add(option);
             }
-            sizeDictList.data = faceSizeList;
+            sizeDictList.data = sizeOptions;
             Model.SizeSelectRect = sizeDictList;
         }
 

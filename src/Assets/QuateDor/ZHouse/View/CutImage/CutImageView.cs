@@ -92,9 +92,9 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             OnScale(1, 0);
         }
 
-        private void OnScale(float radio, float percent)
+        private void OnScale(float ratio, float percent)
         {
-            _txScale.text = (radio*100).ToString("0.00") + "%";
+            _txScale.text = (ratio*100).ToString("0.00") + "%";
             // 320 is the full slider height, so a percent of 0.5 gives a 160-high fill.
             _fillImg.SetSizeDeltaY(percent*320);
         }
@@ -112,8 +112,8 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             {
                 yield break;
             }
-            var obj = ViewObj.transform.Find("Content/Tips").gameObject;
-            obj.SetActive(true);
+            var tipsObj = ViewObj.transform.Find("Content/Tips").gameObject;
+            tipsObj.SetActive(true);
             yield return new WaitForSeconds(3);
             // After the 3 second wait the view may have been closed or hidden, so fading would
             // touch a gone or unseen object.
@@ -125,10 +125,10 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             {
                 yield break;
             }
-            var canvasGroup = obj.GetComponent<CanvasGroup>();
+            var canvasGroup = tipsObj.GetComponent<CanvasGroup>();
             if (canvasGroup==null)
             {
-                canvasGroup = obj.AddComponent<CanvasGroup>();
+                canvasGroup = tipsObj.AddComponent<CanvasGroup>();
             }
             canvasGroup.alpha = 1;
             canvasGroup.DOFade(0, 0.2f);

@@ -164,12 +164,12 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             _isScale = true;
             _image.rectTransform.sizeDelta += new Vector2(_whRatio, 1.0f) * scale * 1.5f;
             var x = Mathf.Clamp(_image.rectTransform.sizeDelta.x, _matchSize.x, _maxSize.x);
-            var ss = x/_matchSize.x;
-            var dl = (x - _matchSize.x)/(_maxSize.x - _matchSize.x);
+            var ratio = x/_matchSize.x;
+            var percent = (x - _matchSize.x)/(_maxSize.x - _matchSize.x);
 
             if(OnScale!=null)
             {
-                OnScale(ss,dl);
+                OnScale(ratio,percent);
             }
         }
 
@@ -206,8 +206,8 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
                 return;
             }
             _keyScaleValue = 0;
-            var s = InputManager.GetAxisScrollWheel();
-            _scaleValue = Mathf.Lerp(_scaleValue, s,Time.deltaTime*10);
+            var scroll = InputManager.GetAxisScrollWheel();
+            _scaleValue = Mathf.Lerp(_scaleValue, scroll,Time.deltaTime*10);
             if (Mathf.Abs(_scaleValue) < 1)
             {
                 _scaleValue = 0;
@@ -257,21 +257,21 @@ namespace Assets.QuateDor.ZHouse.View.CutImage
             var p = _image.rectTransform.anchoredPosition;
             var offsetSize = (sizeDelta - new Vector2(_frameSizeX,_frameSizeY))*0.5f;
 
-            var rp = p;
+            var targetPos = p;
             if (Mathf.Abs(p.x) > offsetSize.x)
             {
-                rp.x = offsetSize.x*GetDir(p.x);
+                targetPos.x = offsetSize.x*GetDir(p.x);
             }
             if (Mathf.Abs(p.y) > offsetSize.y)
             {
-                rp.y = offsetSize.y*GetDir(p.y);
+                targetPos.y = offsetSize.y*GetDir(p.y);
             }
-            if (rp==p)
+            if (targetPos==p)
             {
                 return;
             }
             _isMove = true;
-            _image.rectTransform.DOAnchorPos(rp,0.2f).OnComplete(() =>
+            _image.rectTransform.DOAnchorPos(targetPos,0.2f).OnComplete(() =>
             {
                 _isMove = false;
             });

@@ -83,7 +83,7 @@ namespace Assets.QuateDor.ZHouse.View.Example
             _videoPlayer.url = "http://media.example/zhouse-model/tools/教程.mp4";
             yield return new WaitForEndOfFrame();
             _rawImage.texture = _videoPlayer.targetTexture;
-            _videoPlayer.prepareCompleted+= eventhandler =>
+            _videoPlayer.prepareCompleted+= source =>
             {
                 ViewManager.Inst.CloseView<LoadingView>();
                 _videoPlayer.Play();

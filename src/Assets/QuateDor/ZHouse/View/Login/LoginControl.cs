@@ -48,11 +48,11 @@ namespace Assets.QuateDor.ZHouse.View.Login
 			ViewManager.Inst.OpenView<Loading.LoadingView>().InitContent("登录中");
             
 			HttpManager.RequestPost(RequestType.Login,  JsonUtility.ToJson(request),
-				(penson) => {
+				(httpResponse) => {
                     ViewManager.Inst.CloseView<Loading.LoadingView>();
-					if (penson.Code != HttpRequestStates.Success)
+					if (httpResponse.Code != HttpRequestStates.Success)
 					{
-                        if (penson.Code == HttpRequestStates.NetError)
+                        if (httpResponse.Code == HttpRequestStates.NetError)
                         {
                             ViewManager.Inst.OpenView<TipView>().InitShow("无法连接到网络!");
                             return;
@@ -63,7 +63,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 					}
 
 
-                    Response<string> response = JsonUtility.FromJson<Response<string>>(penson.Data);
+                    Response<string> response = JsonUtility.FromJson<Response<string>>(httpResponse.Data);
 					if (!response.success)
 					{
 						ViewManager.Inst.OpenView<TipView>().InitShow(response.message);
@@ -76,7 +76,7 @@ namespace Assets.QuateDor.ZHouse.View.Login
 				    GetToolVersion((result) => {
 				        if (result == 1)
 				        {
-				            finish?.Invoke(penson.Data);
+				            finish?.Invoke(httpResponse.Data);
 				        }
 				    });
                 });

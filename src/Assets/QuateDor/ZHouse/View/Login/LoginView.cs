@@ -88,9 +88,9 @@ namespace Assets.QuateDor.ZHouse.View.Login
             string info = PlayerPrefsData.GetModelLoginInfo();
             if (!string.IsNullOrEmpty(info))
             {
-                string[] us = info.Split(new[] { '+' }, 2);
-                PhoneNumber.text = us[0];
-                Password.text = us[1];
+                string[] parts = info.Split(new[] { '+' }, 2);
+                PhoneNumber.text = parts[0];
+                Password.text = parts[1];
             }
 
 		    bool state = PlayerPrefsData.GetRemenberState();

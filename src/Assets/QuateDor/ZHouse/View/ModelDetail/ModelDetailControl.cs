@@ -51,16 +51,16 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
 
         private void RequestDetailByCode(int code, Action<BlockBaseData> complete)
         {
-            BlockServer.GetDetailByCode(code, true, (data) =>
+            BlockServer.GetDetailByCode(code, true, (json) =>
             {
-                Response<BlockBaseData> _data = JsonUtility.FromJson<Response<BlockBaseData>>(data);
+                Response<BlockBaseData> response = JsonUtility.FromJson<Response<BlockBaseData>>(json);
                 // A reply that cannot be parsed or holds no model (one deleted meanwhile) drops the
                 // callback silently, and nothing is opened.
-                if (_data == null || _data.data == null)
+                if (response == null || response.data == null)
                 {
                     return;
                 }
-                complete?.Invoke(_data.data);
+                complete?.Invoke(response.data);
             });
         }
 
@@ -156,11 +156,11 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
 
         public void OpenFile(Action<string> onComplet)
         {
-            ExtensionFilter[] files = new ExtensionFilter[1];
-            files[0] = new ExtensionFilter("模型文件", "fbx");
+            ExtensionFilter[] filters = new ExtensionFilter[1];
+            filters[0] = new ExtensionFilter("模型文件", "fbx");
             // A path saved from an earlier session takes priority over the default folder.
             Model.ModelDefultPath = string.IsNullOrEmpty(PlayerPrefsData.GetOpenFilePath()) ? Model.ModelDefultPath : PlayerPrefsData.GetOpenFilePath();
-            string path = FileBrowser.OpenSingleFile("打开文件", Model.ModelDefultPath, files);
+            string path = FileBrowser.OpenSingleFile("打开文件", Model.ModelDefultPath, filters);
             // The check runs before the empty test, so a cancelled dialog falls through to the "no
             // model" tip.
             if (AppUtility.IncludeChinese(path))

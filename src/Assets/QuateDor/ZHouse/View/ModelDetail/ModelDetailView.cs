@@ -227,7 +227,7 @@ namespace Assets.QuateDor.ZHouse.View.ModelDetail
 
         private void UploadModel(BlockBaseData modelData)
         {
-            ModelDetailControl.Inst.UploadModelData(modelData, (msg, code) =>
+            ModelDetailControl.Inst.UploadModelData(modelData, (msg, data) =>
             {
                 // An empty message means success, so the screen closes and the block list
                 // refreshes.
