@@ -35,8 +35,8 @@ public class MaskGuid : Image, ICanvasRaycastFilter
     {
         _target1 = tTarget1;
         Vector2 anchoredPosition = GetPos(tTarget1);
-        Vector4 pos = new Vector4(anchoredPosition.x, anchoredPosition.y, tTarget1.sizeDelta.x, tTarget1.sizeDelta.y);
-        material.SetVector("_Mask1", pos);
+        Vector4 mask1 = new Vector4(anchoredPosition.x, anchoredPosition.y, tTarget1.sizeDelta.x, tTarget1.sizeDelta.y);
+        material.SetVector("_Mask1", mask1);
 
         Vector4 mask2;
 

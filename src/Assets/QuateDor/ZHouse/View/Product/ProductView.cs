@@ -279,15 +279,15 @@ namespace Assets.QuateDor.ZHouse.View.Product
             modifyData.modelProductAttributeList.Clear();
             modifyData.modelProductOpenAreaList = _publicArea.GetSelectCityList();
             modifyData.isOpened = _publicArea.IsOpened;
-            foreach (var itemData in _itemList)
+            foreach (var item in _itemList)
             {
                 // Skips the synthetic name row: it is fixed and has no attributeId.
-                if (string.IsNullOrEmpty(itemData.Data.attributeId) && itemData.Data.IsFixed)
+                if (string.IsNullOrEmpty(item.Data.attributeId) && item.Data.IsFixed)
                 {
                     continue;
                 }
 
-                modifyData.modelProductAttributeList.Add(itemData.Data);
+                modifyData.modelProductAttributeList.Add(item.Data);
             }
 
             ProductControl.Inst.RequestAddOrUpdateProduct(modifyData, CloseView);

@@ -376,13 +376,13 @@ namespace Assets.QuateDor.ZHouse.View.TilingDetail
             _curTexture = texture;
             // Fits the image into the 458x298 box by aspect. For example, a 1000x500 image (ratio
             // 2 > 1.537) becomes 458x229.
-            var w = ((float) texture.width) / texture.height;
+            var aspect = ((float) texture.width) / texture.height;
             var size = new Vector2(458, 298);   //显示图容器大小
-            var rate = size.x / size.y;
-            if (w > rate)
-                _image.SetSizeDelta(size.x, size.x / w);
+            var boxAspect = size.x / size.y;
+            if (aspect > boxAspect)
+                _image.SetSizeDelta(size.x, size.x / aspect);
             else
-                _image.SetSizeDelta(size.y * w, size.y);   //显示图大小
+                _image.SetSizeDelta(size.y * aspect, size.y);   //显示图大小
             _emptyTip.gameObject.SetActive(false);
         }
     }

@@ -59,13 +59,13 @@ namespace Assets.QuateDor.ZHouse.View.Title
 			_noreadCount.gameObject.SetActive(false);
 			GetChildComponent<Text>(info, "Phone").text = AppGlobal.User.phone;
 
-			Image _headImg = GetChildComponent<Image>(info, "Head/Image");
-			TitleControl.Inst.SetHeadImage(AppGlobal.User.headPortrait, _headImg);
+			Image headImg = GetChildComponent<Image>(info, "Head/Image");
+			TitleControl.Inst.SetHeadImage(AppGlobal.User.headPortrait, headImg);
 
-			GameObject _public = info.transform.Find("Public").gameObject;
-			_public.SetActive(BlockList.BlockListControl.Model.IsPublic);
+			GameObject publicObj = info.transform.Find("Public").gameObject;
+			publicObj.SetActive(BlockList.BlockListControl.Model.IsPublic);
 
-			GameObject _click = info.transform.Find("Click").gameObject;
+			GameObject clickObj = info.transform.Find("Click").gameObject;
 			_entList = Login.LoginControl.Model.EntList;
 
 			GameObject btnChange = info.transform.Find("BtnChange").gameObject;
@@ -76,7 +76,7 @@ namespace Assets.QuateDor.ZHouse.View.Title
 			{
 				return;
 			}
-			EventListener.Get<ClickListener>(_click).OnClick = (go) =>
+			EventListener.Get<ClickListener>(clickObj).OnClick = (go) =>
 			{
 				ShowAccoutInfo(!_accout.activeSelf);
 				// The company list is built on first open only; later openings reuse the items

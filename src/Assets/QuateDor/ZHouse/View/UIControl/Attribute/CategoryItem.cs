@@ -55,23 +55,23 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 
             foreach (var first in firstList)
             {
-                var data = new MenuData { ChildList = new System.Collections.Generic.List<MenuData>(), Code = first.code, Name = first.name };
+                var firstData = new MenuData { ChildList = new System.Collections.Generic.List<MenuData>(), Code = first.code, Name = first.name };
 
                 foreach (var second in first.childrenModelCategoryDTOList ?? new System.Collections.Generic.List<SecondCategoryData>())
                 {
-                    var subData2 = new MenuData { ChildList = new System.Collections.Generic.List<MenuData>(), Code = second.code, Name = second.name };
+                    var secondData = new MenuData { ChildList = new System.Collections.Generic.List<MenuData>(), Code = second.code, Name = second.name };
 
                     foreach (var third in second.childrenModelCategoryDTOList ?? new System.Collections.Generic.List<ThirdCategoryData>())
                     {
-                        var subData3 = new MenuData { Id = third.id, Code = third.code, Name = third.name };
+                        var thirdData = new MenuData { Id = third.id, Code = third.code, Name = third.name };
 
-                        subData2.ChildList.Add(subData3);
+                        secondData.ChildList.Add(thirdData);
                     }
 
-                    data.ChildList.Add(subData2);
+                    firstData.ChildList.Add(secondData);
                 }
 
-                _menuList.Add(data);
+                _menuList.Add(firstData);
             }
         }
 

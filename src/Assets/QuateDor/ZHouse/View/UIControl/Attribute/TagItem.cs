@@ -29,8 +29,8 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 		/// 设置标签数据
 		/// </summary>
 		/// <param name="tagData"></param>
-		/// <param name="selectList"></param>
-		public void SetData(TagList tagData, TagList selectList = null)
+		/// <param name="chosen"></param>
+		public void SetData(TagList tagData, TagList chosen = null)
 		{
 			_tagList = tagData;
 			_selectList.Clear();
@@ -40,7 +40,7 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 				SelectData select = new SelectData()
 				{
 					code = data.tagInfoId,
-					isSelected = IsSelect(data.tagInfoId, selectList),
+					isSelected = IsSelect(data.tagInfoId, chosen),
 					name = data.tagValue
 				};
 				_selectList.Add(select);
@@ -67,12 +67,12 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Attribute
 			SetData(group, chosen == null ? null : chosen.Find(o => o != null && o.tagInfoId == tagId));
 		}
 
-		private int IsSelect(string id, TagList selectList)
+		private int IsSelect(string id, TagList chosen)
 		{
-			if (selectList?.modelRefTagDTOList != null)
+			if (chosen?.modelRefTagDTOList != null)
 			{
-				var data = selectList.modelRefTagDTOList.Find(c => c.tagInfoId == id);
-				// Returns 1 when id appears in selectList and 0 otherwise, matching
+				var data = chosen.modelRefTagDTOList.Find(c => c.tagInfoId == id);
+				// Returns 1 when id appears in chosen and 0 otherwise, matching
 				// SelectData.isSelected.
 				return data == null ? 0 : 1;
 			}

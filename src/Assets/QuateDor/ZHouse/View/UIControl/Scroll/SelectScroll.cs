@@ -75,9 +75,9 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Scroll
 			// Chips sit 10 apart and rows 40 apart, e.g. width 300 with 120-wide chips puts them
 			// at x 0 and 130, then the third wraps to x 0, y -40.
 			int width = (int)_parent.parent.GetRectrf().sizeDelta.x;
-			float tempX = 0;
-			float tempY = 0;
-			int h = 10;
+			float posX = 0;
+			float posY = 0;
+			int gap = 10;
 			for (int i = 0; i < dataList.Count; i++)
 			{
 				SelectData data = dataList[i];
@@ -91,18 +91,18 @@ namespace Assets.QuateDor.ZHouse.View.UIControl.Scroll
 				}
 				SelectItem item = _itemList[i];
 				item.Show();
-				if (tempX + item.Width > width)
+				if (posX + item.Width > width)
 				{
-					tempX = 0;
-					tempY -= 40;
+					posX = 0;
+					posY -= 40;
 				}
-				item.SetAnchoredPos(tempX, tempY);
-				tempX += item.Width + h;
+				item.SetAnchoredPos(posX, posY);
+				posX += item.Width + gap;
 			}
 
-			// Content height is the depth of the rows plus 10 plus 40, e.g. two rows (tempY -40)
+			// Content height is the depth of the rows plus 10 plus 40, e.g. two rows (posY -40)
 			// give 90.
-			float sizeY = -tempY + 10;
+			float sizeY = -posY + 10;
 			_parent.SetSizeDeltaY(sizeY + 40);
 			if (dataList.Count >= _itemList.Count)
 			{
